@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MITETORDriftRacePrologue : MonoBehaviour {
+
+public Transform cameraParent;
+public float animationTime;
+public Transform[] lapTitles;
+	
+}

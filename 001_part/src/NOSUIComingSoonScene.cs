@@ -1,0 +1,5 @@
+using Impossible.Engine;
+using Impossible.Game;
+
+
+	public class NOSUIComingSoonScene : NOSUIScene {}

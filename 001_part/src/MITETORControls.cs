@@ -5,7 +5,7 @@ using Math = System.Math;
 
 /// <summary>
 /// Places the throttle and brake pedal graphics on opposite sides of x=0 by pedalOffset. The sides
-/// swap between horizontal and vertical orientation, and z is forced to 0.
+/// swap between right and left orientation, and z is forced to 0.
 /// </summary>
 [ExecuteInEditMode] public class MITETORControls : Impossible.Simulation.Vehicles.ThrottleBrakeControls
 {
@@ -23,12 +23,12 @@ using Math = System.Math;
     {
         switch (this.orientation)
         {
-            case Orientation.Horizontal:
+            case Orientation.Right:
                 this.throttleGraphic.position = new Vector3(this.pedalOffset, this.throttleGraphic.position.y, 0f);
                 this.brakeGraphic.position = new Vector3(-this.pedalOffset, this.brakeGraphic.position.y, 0f);
                 break;
 
-            case Orientation.Vertical:
+            case Orientation.Left:
                 this.throttleGraphic.position = new Vector3(-this.pedalOffset, this.throttleGraphic.position.y, 0f);
                 this.brakeGraphic.position = new Vector3(this.pedalOffset, this.brakeGraphic.position.y, 0f);
                 break;

@@ -433,6 +433,10 @@ public class MITETORDriftRace : Race {
 		return typeof(MITETORDriftHandheldController);
 	}
 
+	protected override Type GetAIControllerType() {
+		return typeof(MITETORDriftAIController);
+	}
+
 	public bool AllCompetitorsAreFinishedWithLatestLap {
 		get {
 			// Reads index 0 directly, so competitorLapDetails must not be empty. All competitors

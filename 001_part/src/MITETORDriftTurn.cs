@@ -3,9 +3,9 @@ using UnityEngine;
 
 public class MITETORDriftTurn : MonoBehaviour {
 
-	public enum TurnDirection { Left, Right }
+	public enum Direction { Left, Right }
 	
-	public TurnDirection direction;	
+	public Direction direction;	
 	public float maximumSpeed;
 	public float minimumSpeed;
 	public Transform[] clippingPoints;

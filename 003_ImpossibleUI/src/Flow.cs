@@ -72,13 +72,13 @@ namespace Impossible.UI {
             for (int i = 0; i < roots.Count; i++) {
                 path.Push(i);
                 if (roots[i].name == name) {                    
-                    // Stack.ToArray lists the newest entry first, so the path comes back leaf to
-                    // root.
-                    return path.ToArray();                    
+                    // Stack.ToArray lists the newest entry first; copied into a new stack, the
+                    // path comes back root to leaf.
+                    return new Stack<int>(path).ToArray();                    
                 }
                 // recurse into child nodes
                 if (FindPathByName(name, roots[i], path)) {
-                    return path.ToArray();                    
+                    return new Stack<int>(path).ToArray();                    
                 }
                 // Each failed branch pops its index so the path holds only the branch being
                 // searched.
@@ -115,8 +115,8 @@ namespace Impossible.UI {
             if (path == null || path.Length == 0) {
                 return;
             }
-            // The first index is read as a root, so the path has to go root first, the reverse of
-            // what FindPathByName returns.
+            // The first index is read as a root, so the path has to go root first, as
+            // FindPathByName returns it.
             nodes.Push(roots[path[0]]);
             for (int i = 1; i < path.Length; i++) {                
                 Advance(path[i]);

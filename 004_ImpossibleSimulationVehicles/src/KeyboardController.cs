@@ -103,7 +103,7 @@ protected void UpdateSteering(float input) {
 protected void UpdateThrottleBrake(bool throttleInput, bool brakeInput, bool handBrakeInput, bool tractionControlOverride) {
 	// In automatic reverse the down key drives and the up key brakes.
 	if (vehicle.drivetrain.Automatic && vehicle.drivetrain.Gear == -1) {
-		General.Utils.Swap<bool>(ref throttleInput, ref brakeInput);
+		General.Utils.Swap(ref throttleInput, ref brakeInput);
 	}
 
 	if (tractionControlOverride) {

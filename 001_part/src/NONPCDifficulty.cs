@@ -1,0 +1,8 @@
+/// <summary>
+/// How hard a computer-controlled opponent drives.
+/// </summary>
+public enum NONPCDifficulty {
+	EASY,
+	MEDIUM,
+	HARD
+}

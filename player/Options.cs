@@ -11,6 +11,9 @@ namespace Player
         public string Save;
         public int Seed;
         public string Level = "UI - Start";
+        public int MatchupPort;
+        public System.Collections.Generic.List<string> HostMap = new System.Collections.Generic.List<string>();
+        public string Location;
 
         public static Options Parse(string[] args)
         {
@@ -25,6 +28,9 @@ namespace Player
                     case "--save": o.Save = value; i++; break;
                     case "--seed": o.Seed = int.Parse(value); i++; break;
                     case "--level": o.Level = value; i++; break;
+                    case "--matchup-port": o.MatchupPort = int.Parse(value); i++; break;
+                    case "--map-host": o.HostMap.Add(value); i++; break;
+                    case "--location": o.Location = value; i++; break;
                     default:
                         Console.Error.WriteLine("unknown option " + args[i]);
                         return null;
@@ -46,6 +52,25 @@ namespace Player
                 }
             }
             return Path.GetFullPath("data");
+        }
+
+        /// <summary>The matchup port, the named hosts sent to this machine, the device's location service.</summary>
+        public void ApplyNetwork()
+        {
+            if (MatchupPort != 0) UnityEngine.Host.MatchupPort = MatchupPort;
+            foreach (var pair in HostMap)
+            {
+                var parts = pair.Split('=');
+                UnityEngine.Host.MapHost(parts[0], parts[1]);
+            }
+            if (Location == "failed") UnityEngine.Host.LocationFailed();
+            else if (Location == "never") UnityEngine.Host.LocationNeverReady();
+            else if (Location != null)
+            {
+                var at = Location.Split(',');
+                UnityEngine.Host.LocationRunning(float.Parse(at[0], System.Globalization.CultureInfo.InvariantCulture),
+                    float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture));
+            }
         }
 
         public string SaveFolder()

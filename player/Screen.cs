@@ -1,6 +1,9 @@
-// The host's part: prints what is on screen.
+// The host's part: prints what is on screen, and finds where an object is on it.
 using System.Globalization;
+using System.Linq;
 using System.Text;
+using Impossible.Graphics;
+using Impossible.UI;
 using UnityEngine;
 
 namespace Player
@@ -13,13 +16,73 @@ namespace Player
             text.AppendLine("== level: " + Host.LevelName);
             foreach (var control in Host.GuiControls)
             {
-                text.AppendLine("  gui " + control);
+                text.AppendLine("  gui " + control.Kind + " \"" + (control.Text ?? control.Label) + "\"" +
+                    (control.Value != null ? " = " + control.Value : "") + (control.Enabled ? "" : " (disabled)"));
+            }
+            foreach (GUIText2 label in Object.FindObjectsOfType(typeof(GUIText2)))
+            {
+                if (label.enabled && !string.IsNullOrEmpty(label.text)) text.AppendLine("  text " + label.name + ": " + label.text);
             }
             foreach (TextMesh mesh in Object.FindObjectsOfType(typeof(TextMesh)))
             {
-                text.AppendLine("  text " + mesh.name + ": " + mesh.text);
+                if (!string.IsNullOrEmpty(mesh.text) && !InCarousel(mesh.transform)) text.AppendLine("  text " + mesh.name + ": " + mesh.text);
             }
+            foreach (Carousel carousel in Object.FindObjectsOfType(typeof(Carousel)))
+            {
+                var items = carousel.transform.Cast<Transform>().Select(t => ItemLabel(t)).ToArray();
+                text.AppendLine("  carousel " + carousel.name + " [" + string.Join(", ", items) + "] at " + carousel.NearestItemIndex);
+            }
+            var tappable = Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>()
+                .Where(c => c.enabled && (c.GetComponent<Control>() != null || Messages(c.gameObject)))
+                .Select(c => c.name);
+            text.AppendLine("  tappable: " + string.Join(", ", tappable));
             return text.ToString();
+        }
+
+        static bool InCarousel(Transform t)
+        {
+            for (; t != null; t = t.parent) if (t.GetComponent<Carousel>() != null) return true;
+            return false;
+        }
+
+        static string ItemLabel(Transform item)
+        {
+            var mesh = item.GetComponentInChildren<TextMesh>();
+            return mesh != null ? mesh.text : item.name;
+        }
+
+        static bool Messages(GameObject target)
+        {
+            return target.GetComponents<MonoBehaviour>().Any(b => b.GetType().GetMethod("OnMouseDown",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
+        }
+
+        /// <summary>The screen point of "X Y", or of the named object as its camera sees it.</summary>
+        public static bool Locate(string target, out Vector2 point)
+        {
+            var xy = target.Split(' ');
+            float x, y;
+            if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) &&
+                float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            {
+                point = new Vector2(x, y);
+                return true;
+            }
+            point = Vector2.zero;
+            var found = GameObject.Find(target);
+            if (found == null) return false;
+            var centre = found.collider != null ? found.collider.bounds.center : found.transform.position;
+            foreach (Camera camera in Object.FindObjectsOfType(typeof(Camera)))
+            {
+                if ((camera.cullingMask & (1 << found.layer)) == 0) continue;
+                var seen = camera.WorldToScreenPoint(centre);
+                if (seen.z > 0 && camera.pixelRect.Contains(new Vector2(seen.x, seen.y)))
+                {
+                    point = new Vector2(seen.x, seen.y);
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }

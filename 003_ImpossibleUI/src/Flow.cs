@@ -59,8 +59,8 @@ namespace Impossible.UI {
         
         public Node Retreat()
         {
-            // Popping the root leaves the stack empty, and the Peek that follows throws.
-            nodes.Pop();
+            // The root is kept, so retreating from it stays at the root.
+            if (nodes.Count > 1) nodes.Pop();
             return nodes.Peek();
         }
 

@@ -31,6 +31,7 @@ namespace UnityEngine
                 s_Adding = outer;
             }
             c.m_GameObject = go;
+            if (c is MonoBehaviour) Serialized.Fill(c);
             go.m_Components.Add(c);
             Host.s_Components.Add(c);
             return c;
@@ -191,6 +192,7 @@ namespace UnityEngine
         internal static ScriptableObject CreateAsleep(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serialized.Fill(so);
             Host.s_Assets.Add(so);
             return so;
         }

@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+using Player;
+
+/// <summary>A run of the player in a fresh save folder, driven by commands as a person would.</summary>
+public class Play
+{
+    public readonly string Save;
+    public readonly Game Game;
+    public string Screen;
+
+    public Play(string platform = "IPhonePlayer", string save = null, Action<Options> setup = null)
+    {
+        Save = save ?? Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
+        var options = new Options { Platform = platform, Save = Save };
+        setup?.Invoke(options);
+        Game = new Game(options);
+        Screen = Game.Start();
+    }
+
+    public string Do(params string[] commands)
+    {
+        foreach (var command in commands) Screen = Game.Run(command);
+        return Screen;
+    }
+}

@@ -27,6 +27,10 @@ namespace Player
             {
                 if (!string.IsNullOrEmpty(mesh.text) && !InCarousel(mesh.transform)) text.AppendLine("  text " + mesh.name + ": " + mesh.text);
             }
+            foreach (AudioSource source in Object.FindObjectsOfType(typeof(AudioSource)))
+            {
+                if (source.isPlaying) text.AppendLine("  sound " + source.name + " volume " + source.volume.ToString("0.###", CultureInfo.InvariantCulture));
+            }
             foreach (Carousel carousel in Object.FindObjectsOfType(typeof(Carousel)))
             {
                 var items = carousel.transform.Cast<Transform>().Select(t => ItemLabel(t)).ToArray();

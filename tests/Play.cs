@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Player;
 
 /// <summary>A run of the player in a fresh save folder, driven by commands as a person would.</summary>
@@ -14,8 +15,17 @@ public class Play
         Save = save ?? Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
         var options = new Options { Platform = platform, Save = Save };
         setup?.Invoke(options);
+        ForgetGameState();
         Game = new Game(options);
         Screen = Game.Start();
+    }
+
+    /// <summary>A new process begins without the game's singletons (state, profile, config, career, ...).</summary>
+    public static void ForgetGameState()
+    {
+        foreach (var type in typeof(MITETORState).Assembly.GetTypes())
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                if (field.Name == "instance" || field.Name == "current") field.SetValue(null, null);
     }
 
     public string Do(params string[] commands)

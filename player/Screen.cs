@@ -25,7 +25,11 @@ namespace Player
             }
             foreach (TextMesh mesh in Object.FindObjectsOfType(typeof(TextMesh)))
             {
-                if (!string.IsNullOrEmpty(mesh.text) && !InCarousel(mesh.transform)) text.AppendLine("  text " + mesh.name + ": " + mesh.text);
+                if (!string.IsNullOrEmpty(mesh.text) && !InCarousel(mesh.transform) && (mesh.renderer == null || mesh.renderer.enabled)) text.AppendLine("  text " + mesh.name + ": " + mesh.text);
+            }
+            foreach (GraphicBillboard billboard in Object.FindObjectsOfType(typeof(GraphicBillboard)))
+            {
+                if (!InCarousel(billboard.transform)) text.AppendLine("  billboard " + billboard.renderer.sharedMaterial.mainTexture.name + " alpha " + billboard.Alpha.ToString("0.00", CultureInfo.InvariantCulture));
             }
             foreach (Carousel carousel in Object.FindObjectsOfType(typeof(Carousel)))
             {
@@ -48,7 +52,8 @@ namespace Player
         static string ItemLabel(Transform item)
         {
             var mesh = item.GetComponentInChildren<TextMesh>();
-            return mesh != null ? mesh.text : item.name;
+            var billboard = item.GetComponentInChildren<GraphicBillboard>();
+            return mesh != null ? mesh.text : billboard != null ? billboard.renderer.sharedMaterial.mainTexture.name : item.name;
         }
 
         static bool Messages(GameObject target)

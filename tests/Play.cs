@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Player;
 
 /// <summary>A run of the player in a fresh save folder, driven by commands as a person would.</summary>
@@ -14,6 +15,10 @@ public class Play
         Save = save ?? Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
         var options = new Options { Platform = platform, Save = Save };
         setup?.Invoke(options);
+        // Each play is a new start of the program: the game's lazily made singletons (state, profile, ...) go.
+        foreach (var type in typeof(MITETORState).Assembly.GetTypes())
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                if (field.Name == "instance" || field.Name == "current") field.SetValue(null, null);
         Game = new Game(options);
         Screen = Game.Start();
     }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Reflection;
 using Impossible.Engine.Json;
 using Impossible.Graphics;
@@ -8,6 +10,28 @@ using Xunit;
 public class MatchupTests
 {
     const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    /// <summary>A save folder whose profile starts promo-unlocked, as a try prepares it (matchup is behind the lock).</summary>
+    static string UnlockedSave()
+    {
+        var save = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(save);
+        File.WriteAllText(Path.Combine(save, "profile-player.json"), "{\"promoUnlocked\":true,\"fileName\":\"profile-player.json\"}");
+        return save;
+    }
+
+    // Menu → Race → the matchup mode → the matchmaker name screen.
+    static readonly string[] ToMatchmakerName = { "wait 1", "tap 480 320", "wait 1", "swipe 1200", "tap 480 320", "wait 1" };
+
+    [Fact]
+    public void TheMatchmakerNameIsSavedInTheProfileAndPlayGoesOnByTheFlow()
+    {
+        var play = new Play(save: UnlockedSave());
+        Assert.Contains("gui Label \"Enter a name to play online!\"", play.Do(ToMatchmakerName));
+        play.Do("type Alice", "click Play!", "wait 1");
+        Assert.Contains("== level: UI - Vehicle Select", play.Screen);
+        Assert.Contains("\"username\":\"Alice\"", File.ReadAllText(Path.Combine(play.Save, "profile-player.json")));
+    }
 
     // A matchup whose local player has joined the session (as on OnServerInitialized) but has no opponent yet.
     static MatchupGame Joined()
@@ -68,7 +92,7 @@ public class MatchupTests
         holder.active = false;
         var scene = holder.AddComponent<NOSUIRaceResultsScene>();
         scene.raceResultViews = new[] { view, view };
-        typeof(NOSUIScene).GetField("glob", Any).SetValue(scene, Object.FindObjectOfType(typeof(MITETORGlobal)));
+        typeof(NOSUIScene).GetField("glob", Any).SetValue(scene, UnityEngine.Object.FindObjectOfType(typeof(MITETORGlobal)));
         typeof(NOSUIRaceResultsScene).GetMethod("DrawResultsMatchup", Any).Invoke(scene, null);
         return (string)typeof(NOSUIRaceResultsScene).GetField("statusResultValue", Any).GetValue(scene);
     }

@@ -1,6 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using Impossible.Engine.Json;
 using Impossible.Graphics;
 using Impossible.Net;
@@ -31,6 +35,91 @@ public class MatchupTests
         play.Do("type Alice", "click Play!", "wait 1");
         Assert.Contains("== level: UI - Vehicle Select", play.Screen);
         Assert.Contains("\"username\":\"Alice\"", File.ReadAllText(Path.Combine(play.Save, "profile-player.json")));
+    }
+
+    /// <summary>A player process of its own (a second device), driven through its standard input.</summary>
+    sealed class Device : IDisposable
+    {
+        readonly Process process;
+        public readonly StringBuilder Log = new StringBuilder();
+        public string Screen;
+
+        public Device(int port)
+        {
+            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+                { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (var arg in new[] { typeof(Player.Program).Assembly.Location, "--save", UnlockedSave(), "--matchup-port", port.ToString() })
+                start.ArgumentList.Add(arg);
+            process = Process.Start(start);
+            process.ErrorDataReceived += (s, e) => { lock (Log) Log.AppendLine(e.Data); };
+            process.BeginErrorReadLine();
+            Read();
+        }
+
+        public void Send(string command)
+        {
+            process.StandardInput.WriteLine(command);
+            process.StandardInput.Flush();
+        }
+
+        // The screen printed after a command ends with its tappable objects.
+        public string Read()
+        {
+            var text = new StringBuilder();
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith("  tappable:")) text.AppendLine(line);
+            return Screen = text.ToString();
+        }
+
+        public string Do(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Send(command);
+                Read();
+            }
+            return Screen;
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited) process.Kill();
+        }
+    }
+
+    // Both devices run the command at the same time.
+    static void Both(Device a, Device b, string command)
+    {
+        a.Send(command);
+        b.Send(command);
+        a.Read();
+        b.Read();
+    }
+
+    [Fact]
+    public void TwoPlayersMeetRaceEachOtherAndBothResultsShowTheWinner()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        using (var a = new Device(port))
+        using (var b = new Device(port))
+        {
+            foreach (var (device, name) in new[] { (a, "Alice"), (b, "Bob") })
+            {
+                device.Do(ToMatchmakerName);
+                device.Do("type " + name, "click Play!", "wait 1", "tap 480 320", "wait 1");
+                Assert.Contains("== level: UI - Matchup", device.Screen);
+            }
+            Assert.Contains("Matchup Status: Waiting for an opponent...", a.Screen);
+            Both(a, b, "wait 1");
+            Assert.Contains("Matchup Status: Match ready!", a.Screen);
+            Assert.Contains("Player2 Name: Bob", a.Screen);
+            Assert.Contains("Player2 Name: Alice", b.Screen);
+            Both(a, b, "wait 6");
+            Assert.Contains("== level: Drift Race", a.Screen);
+        }
     }
 
     // A matchup whose local player has joined the session (as on OnServerInitialized) but has no opponent yet.

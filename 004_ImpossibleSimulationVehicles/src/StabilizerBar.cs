@@ -27,12 +27,12 @@ namespace Impossible.Simulation.Vehicles
 		public void Simulate()
 		{
 
-			// Compressions of 0.6 and 0.2 with 10000 give −4000 N at wheel1 and +4000 N at wheel2,
-			// added to each wheel's suspension force.
+			// Compressions of 0.6 and 0.2 with 10000 give +4000 N at wheel1 and −4000 N at wheel2,
+			// added to each wheel's suspension force, so the bar resists roll.
 			float transferForce = (wheel1.shockAbsorber.Compression - wheel2.shockAbsorber.Compression) * coefficient;
 
-			wheel1.StabilizerForce = -transferForce;
-			wheel2.StabilizerForce = transferForce;
+			wheel1.StabilizerForce = transferForce;
+			wheel2.StabilizerForce = -transferForce;
 
 		}
 

@@ -25,7 +25,8 @@ namespace Impossible.Input
 			// (the device's +y, on the left) upwards, to the right, moves it onto −y. A roll of θ
 			// reads (−cos θ, −sin θ) in x and y.
 			Vector3 acceleration = UnityEngine.Input.acceleration;
-			float roll = Mathf.Atan2(-acceleration.y, -acceleration.x) * Mathf.Rad2Deg;
+			// Lying flat reads (0, 0) here; negating would give −0s, which Atan2 reads as −180°.
+			float roll = Mathf.Atan2(0.0f - acceleration.y, 0.0f - acceleration.x) * Mathf.Rad2Deg;
 			value = Maths.MirrorUnitClamp(roll / FullLockAngle);
 		}
 

@@ -22,7 +22,7 @@ namespace Player
         {
             Host.Reset();
             Host.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), options.Platform);
-            Host.DataPath = options.DataFolder();
+            Host.DataPath = Host.Platform == RuntimePlatform.Android ? Package.Make(options.DataFolder()) : options.DataFolder();
             Host.PersistentDataPath = options.SaveFolder();
             UnityEngine.Random.seed = options.Seed;
             options.ApplyNetwork();

@@ -9,8 +9,12 @@ namespace Player
 {
     public static partial class Levels
     {
+        // The shipped data (on Android Application.dataPath is the package instead).
+        static string dataFolder;
+
         public static void Register(Options options)
         {
+            dataFolder = options.DataFolder();
             Host.RegisterLevel("UI - Start", BuildStart);
             RegisterVehicles();
             RegisterMenus();
@@ -38,7 +42,7 @@ namespace Player
         {
             var globals = new GameObject("Globals");
             var global = globals.AddComponent<MITETORGlobal>();
-            string flowFile = Path.Combine(Application.dataPath, "ui-flow.json");
+            string flowFile = Path.Combine(dataFolder, "ui-flow.json");
             global.uiFlow = Host.CreateAsset<Flow>(flow => flow.roots = JsonMapper.ToObject<System.Collections.Generic.List<Flow.Node>>(File.ReadAllText(flowFile)));
             // The sounds live under the globals, so they are kept with them across levels.
             var sounds = new GameObject("Sounds");

@@ -56,6 +56,7 @@ public void Start () {
 	raceSettings = ScriptableObject.CreateInstance<RaceSettings>();
 	
 	sounds.StartAmbience();
+	StartCoroutine(InitGeolocation());
 }
 
 /// <summary>

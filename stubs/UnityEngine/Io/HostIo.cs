@@ -132,6 +132,21 @@ namespace UnityEngine
                 Vector2 first = Input.touchList[0].position;
                 Input.mouse = new Vector3(first.x, first.y, 0f);
             }
+
+            // Mouse button 0 going down (on a phone, the first touch beginning) sends OnMouseDown
+            // to the object of the nearest collider that a camera's ray through the mouse hits.
+            if (Input.buttonsDown[0] || (IsPhone && Input.touchList.Count > 0 && Input.touchList[0].phase == TouchPhase.Began)) {
+                RaycastHit nearest = new RaycastHit(), hit;
+                bool any = false;
+                foreach (Camera camera in Object.FindObjectsOfType(typeof(Camera))) {
+                    if (Physics.Raycast(camera.ScreenPointToRay(Input.mouse), out hit, float.PositiveInfinity) && (!any || hit.distance < nearest.distance)) {
+                        nearest = hit;
+                        any = true;
+                    }
+                }
+                if (any)
+                    nearest.collider.gameObject.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         #endregion

@@ -31,7 +31,7 @@ namespace UnityEngine
                 s_Adding = outer;
             }
             c.m_GameObject = go;
-            if (c is MonoBehaviour) Serialized.Fill(c);
+            if (c is MonoBehaviour && Host.Building) Serialized.Fill(c);
             go.m_Components.Add(c);
             Host.s_Components.Add(c);
             return c;

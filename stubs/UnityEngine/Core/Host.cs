@@ -254,6 +254,9 @@ namespace UnityEngine
             return Object.IsAlive(c) && c.gameObject.m_Active && !c.gameObject.m_Template;
         }
 
+        // True while a level (or a template) is being built: its scripts are loaded as a scene is.
+        internal static bool Building { get { return s_BuildDepth > 0; } }
+
         // Awake (once) for each component on an active object, then OnEnable for each enabled one.
         // Inside Build this waits until the build returns.
         internal static void Wake(IList<Component> list)

@@ -1,5 +1,6 @@
-// Plain stand-in for the engine (UnityEngine): the serializer's defaults — a new script's serialized
-// lists, arrays and [Serializable] class fields are empty values, never null.
+// Plain stand-in for the engine (UnityEngine): the serializer's defaults — a loaded script's serialized
+// lists, arrays and [Serializable] class fields are empty values, never null (AddComponent at run time
+// leaves them as the constructor does).
 using System;
 using System.Collections;
 using System.Reflection;

@@ -170,30 +170,51 @@ public class MatchupTests
         Assert.Equal("", game.GetLocalPlayerAttributeString("vehicle"));
     }
 
-    // The results screen's matchup status for this matchup, this side's results published.
-    static string MatchupStatus(MatchupGame game, double score)
+    static string ResultsJson(string name, double score)
     {
-        game.SetPlayerAttributeString(Network.player, "results", JsonMapper.ToJson(new MITETORRaceResultPlayer { playerName = "Alice", score = score }));
+        return JsonMapper.ToJson(new MITETORRaceResultPlayer { playerName = name, score = score });
+    }
+
+    static MITETORRaceResultView ResultView()
+    {
         var view = new GameObject("Result View").AddComponent<MITETORRaceResultView>();
-        var label = view.gameObject.AddComponent<GUIText2>();
-        view.playerNameLabel = view.trackNameLabel = view.speedLabel = view.angleLabel = view.styleLabel = view.totalLabel = label;
+        view.playerNameLabel = view.gameObject.AddComponent<GUIText2>();
+        view.trackNameLabel = view.speedLabel = view.angleLabel = view.styleLabel = view.totalLabel = new GameObject("Scores").AddComponent<GUIText2>();
+        return view;
+    }
+
+    // The results screen's matchup status, this side (a client, as it is not the server) having published a score of 120.
+    static string MatchupStatus(MatchupGame game)
+    {
+        game.SetPlayerAttributeString(Network.player, "results", ResultsJson("Alice", 120));
         var holder = new GameObject("Results Scene");
         holder.active = false;
         var scene = holder.AddComponent<NOSUIRaceResultsScene>();
-        scene.raceResultViews = new[] { view, view };
+        scene.raceResultViews = new[] { ResultView(), ResultView() };
         typeof(NOSUIScene).GetField("glob", Any).SetValue(scene, UnityEngine.Object.FindObjectOfType(typeof(MITETORGlobal)));
         typeof(NOSUIRaceResultsScene).GetMethod("DrawResultsMatchup", Any).Invoke(scene, null);
         return (string)typeof(NOSUIRaceResultsScene).GetField("statusResultValue", Any).GetValue(scene);
     }
 
     [Fact]
-    public void AnOpponentWhoLeftLosesByDefaultAndMissingResultsAreReported()
+    public void MissingResultsAreAProblemWhileTheOpponentIsThereAndAWinByDefaultOnceItLeft()
     {
         new Play();
         var game = Joined();
         FromOpponent(game, "SetPlayerName", "Bob");
-        Assert.Equal("Problem receiving opponent's results....", MatchupStatus(game, 120));
+        Assert.Equal("Problem receiving opponent's results....", MatchupStatus(game));
         game.OnPlayerDisconnected(default(NetworkPlayer));
-        Assert.Equal("Opponent left the game, by default you win!", MatchupStatus(game, 120));
+        Assert.Equal("Opponent left the game, by default you win!", MatchupStatus(game));
+    }
+
+    [Fact]
+    public void ResultsSentBeforeTheOpponentLeftStillGiveTheWinner()
+    {
+        new Play();
+        var game = Joined();
+        FromOpponent(game, "SetPlayerName", "Bob");
+        FromOpponent(game, "SetPlayerAttribute", "results", ResultsJson("Bob", 200));
+        game.OnPlayerDisconnected(default(NetworkPlayer));
+        Assert.Equal("Bob wins!", MatchupStatus(game));
     }
 }

@@ -187,6 +187,9 @@ using Impossible.Game.Racing;
 			// loads.
 			yield return new WaitForSeconds(5);
 			matchupGame.matchmakingStatus="Match starting...";
+			// The opponent's car may come before the race level is here: the network messages wait
+			// until the race starts.
+			Network.isMessageQueueRunning=false;
 			AdvanceAndLoadScene(0);
 		}
 	}

@@ -227,7 +227,7 @@ public class NOSUIRaceResultsScene : NOSUIScene
 
                 if (string.IsNullOrEmpty(playerResultDataClient) || string.IsNullOrEmpty(playerResultDataServer))
                 {
-                   SetStatus("Problem receiving opponent's results....");
+                   SetStatus(matchupGame.IsMatchupFilled ? "Problem receiving opponent's results...." : "Opponent left the game, by default you win!");
                 }
             }
             else if( matchupGame.PlayerCount < 2 )

@@ -8,7 +8,9 @@ namespace Impossible.Net
 	/// look for a match listens on Host.MatchupPort and the second connects to it. Each side sends
 	/// the other its name and every attribute it sets, so both hold both players' values.
 	/// The player list has the local player first and the opponent second, once the opponent's
-	/// name has arrived; when either player leaves, the matchup is over and the list empties.
+	/// name has arrived. When the opponent leaves, the matchup is over and the opponent leaves the
+	/// list, what it last sent staying readable (the results screen may come after it has gone);
+	/// when this side leaves, the list empties.
 	/// </summary>
 	public class MatchupGame : MonoBehaviour
 	{
@@ -188,7 +190,7 @@ namespace Impossible.Net
 		private void OpponentLeft()
 		{
 			matchupStarted = false;
-			players.Clear();
+			players.Remove(opponent);
 			matchmakingStatus = "Opponent left the game.";
 			Network.Disconnect();
 		}

@@ -109,6 +109,9 @@ namespace Impossible.Game.Racing
 
 		public virtual IEnumerator Start()
 		{
+			// The race level is here: the network messages held while it loaded (a matchup holds
+			// them) are handled again.
+			Network.isMessageQueueRunning = true;
 			if (track == null)
 			{
 				Application.LoadLevelAdditive(Settings.trackSettings.environmentName);

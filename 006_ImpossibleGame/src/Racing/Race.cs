@@ -12,7 +12,7 @@ namespace Impossible.Game.Racing
 	/// Runs the race that the RaceSettings describe: loads the track's environment, makes one
 	/// competitor per seat with its vehicle on the seat's start place, runs the prologue and the
 	/// start, counts the laps that MarkLap is told of, and once every competitor has completed
-	/// lapCount laps runs the end and the epilogue and calls PostRace.
+	/// lapCount laps runs the end, whose epilogue is followed by PostRace.
 	/// </summary>
 	public class Race : MonoBehaviour
 	{
@@ -67,6 +67,11 @@ namespace Impossible.Game.Racing
 
 		private RaceSettings raceSettings;
 
+		/// <summary>
+		/// True once the race's end has begun (EndSequence after the last lap).
+		/// </summary>
+		private bool ending;
+
 		private RaceSettings Settings
 		{
 			get
@@ -107,6 +112,17 @@ namespace Impossible.Game.Racing
 			}
 		}
 
+		/// <summary>
+		/// True when every competitor has completed lapCount laps.
+		/// </summary>
+		private bool IsOver
+		{
+			get
+			{
+				return competitorLapDetails.TrueForAll((LapDetails details) => details.Completed >= lapCount);
+			}
+		}
+
 		public virtual IEnumerator Start()
 		{
 			if (track == null)
@@ -124,14 +140,16 @@ namespace Impossible.Game.Racing
 			yield return StartCoroutine(BeginSequence());
 
 			// The laps are counted by MarkLap; whatever the race does between laps happens meanwhile.
-			while (!competitorLapDetails.TrueForAll((LapDetails details) => details.Completed >= lapCount))
+			// A game that ends each lap itself (its MarkLap runs EndSequence) has begun the end of
+			// the last one by now.
+			while (!IsOver)
 			{
 				yield return null;
 			}
-
-			yield return StartCoroutine(EndSequence());
-			yield return StartCoroutine(EpilogueSequence());
-			PostRace();
+			if (!ending)
+			{
+				yield return StartCoroutine(EndSequence());
+			}
 		}
 
 		/// <summary>
@@ -235,8 +253,12 @@ namespace Impossible.Game.Racing
 		/// </summary>
 		protected virtual void SetupAICompetitorVehicleController(AICompetitorSettings competitorSettings, GameObject vehicleObject)
 		{
+			// Added while the vehicle is inactive, the controller wakes (and lays its pathway) only
+			// once it has its waypoints.
+			vehicleObject.active = false;
 			AIController controller = (AIController) vehicleObject.AddComponent(GetAIControllerType());
 			controller.waypoints = track.GetAIWaypoints(Array.IndexOf(Settings.competitorSettings, competitorSettings));
+			vehicleObject.active = true;
 		}
 
 		/// <summary>
@@ -275,12 +297,22 @@ namespace Impossible.Game.Racing
 		}
 
 		/// <summary>
-		/// The lap or race is over: every competitor stops driving.
+		/// The lap is over: every competitor stops driving. After the last lap it is the race's
+		/// end, run once: the epilogue, then nothing more of the race runs (its coroutines stop,
+		/// a game's own lap end waiting on this one among them, so no epilogue runs twice) but
+		/// PostRace.
 		/// </summary>
 		protected virtual IEnumerator EndSequence()
 		{
 			DisableCompetitors();
-			yield break;
+			if (!IsOver || ending)
+			{
+				yield break;
+			}
+			ending = true;
+			yield return StartCoroutine(EpilogueSequence());
+			StopAllCoroutines();
+			PostRace();
 		}
 
 		protected virtual IEnumerator EpilogueSequence()

@@ -1,0 +1,216 @@
+// The host's part: the drift race level and the environment of each track of the tracks data, which
+// the race loads into it.
+using System.Collections.Generic;
+using Impossible.Game.Racing;
+using Impossible.Graphics;
+using Impossible.Graphics.Cameras;
+using Impossible.Input;
+using Impossible.Simulation.Vehicles.Effects;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class Levels
+    {
+        // The lanes of the two start places, and the clipping points a lap has (two a turn).
+        const float Lane = 4f;
+        const int ClipsPerLap = 4;
+        // How high a car's origin (where the drift anchor holds it) rides: the drift lines run there.
+        const float Ride = 0.45f;
+        // Where the race's screen furniture (HUD, pedals) is kept, well away from the track.
+        static readonly Vector3 Overlay = new Vector3(0f, -1000f, 0f);
+
+        static partial void RegisterRace()
+        {
+            Host.RegisterLevel("Drift Race", BuildRace);
+            var tracks = Tracks.GetInfoList();
+            for (int i = 0; i < tracks.Count; i++)
+            {
+                string name = tracks[i].name;
+                bool mirrored = i % 2 == 1;
+                Host.RegisterLevel(name, () => BuildTrack(name, mirrored));
+            }
+        }
+
+        /// <summary>The race (two laps), its cameras, HUD, lap result views, loading view, pause menu and pedals; the track comes from the race settings.</summary>
+        static void BuildRace()
+        {
+            var race = new GameObject("Race").AddComponent<MITETORDriftRace>();
+            race.lapCount = 2;
+            race.styleScorePointMax = 10;
+            race.speedScorePointMax = 10;
+            race.angleScorePointMax = 10;
+            race.angleScoreEntryBoost = 2;
+            race.clipScorePointMax = 10;
+            race.clipScoreDistMax = 4;
+            race.startLightsEnabled = true;
+            race.startBeeps = new[] { new AudioClip { name = "Beep" }, new AudioClip { name = "Beep" }, new AudioClip { name = "Go" } };
+            race.camera = Camera(0f);
+            race.camera.gameObject.AddComponent<SmoothFollowController>();
+
+            // The HUD and the pedals are seen by a camera of their own.
+            var overlay = Camera(1f);
+            overlay.name = "HUD Camera";
+            overlay.orthographic = true;
+            overlay.transform.position = Overlay + new Vector3(0f, 0f, -10f);
+            overlay.gameObject.AddComponent<MITETORScreenScaler>();
+
+            var hud = new GameObject("HUD");
+            hud.transform.position = Overlay;
+            hud.AddComponent<AudioSource>();
+            var drift = hud.AddComponent<MITETORDriftHUD>();
+            drift.speedometerGraphic = Part(hud, "Speedometer", new Vector3(-5f, 3f, 0f)).transform;
+            drift.speedGraphic = Part(hud, "Speed Needle", new Vector3(-5f, 3f, 0f)).transform;
+            drift.angleGraphic = Part(hud, "Angle Needle", new Vector3(5f, 3f, 0f)).transform;
+            drift.clipsGraphic = Part(hud, "Clips", new Vector3(0f, 3f, 0f)).transform;
+            drift.speedScoreLabel = Label(hud, "Speed Score", new Vector3(-5f, 2f, 0f));
+            drift.angleScoreLabel = Label(hud, "Angle Score", new Vector3(5f, 2f, 0f));
+            drift.styleScoreLabel = Label(hud, "Style Score", new Vector3(0f, 4f, 0f));
+            drift.clipsScoreLabel = Label(hud, "Clips Score", new Vector3(0f, 2f, 0f));
+            race.hud = hud;
+
+            race.lapResultsViews = new[] { ResultView("P1"), ResultView("P2") };
+            race.loadingView = new GameObject("Loading");
+            race.loadingView.AddComponent<GUIText2>().text = "Loading...";
+
+            var pause = new GameObject("Pause");
+            pause.AddComponent<NOSHUDPause>();
+            var menu = pause.AddComponent<NOSHUDPauseMenu>();
+            menu.skin = ScriptableObject.CreateInstance<GUISkin>();
+            menu.enabled = false;
+
+            var skidmarks = new GameObject("Skidmarks");
+            skidmarks.AddComponent<MeshRenderer>();
+            skidmarks.AddComponent<SkidmarksManager>();
+
+            var controls = new GameObject("Controls").AddComponent<MITETORControls>();
+            controls.pedalOffset = 6f;
+            controls.throttle = Pedal(controls, "Throttle");
+            controls.brake = Pedal(controls, "Brake");
+            controls.throttleGraphic = controls.throttle.transform;
+            controls.brakeGraphic = controls.brake.transform;
+        }
+
+        /// <summary>A lap result view (hidden until a lap ends): its labels, and one row of clipping scores.</summary>
+        static MITETORRaceResultView ResultView(string prefix)
+        {
+            var go = new GameObject(prefix + " Lap Results");
+            var view = go.AddComponent<MITETORRaceResultView>();
+            view.playerNameLabel = Text(go, prefix + " Name", "");
+            view.trackNameLabel = Text(go, prefix + " Track", "");
+            view.speedLabel = Text(go, prefix + " Speed", "");
+            view.angleLabel = Text(go, prefix + " Angle", "");
+            view.styleLabel = Text(go, prefix + " Style", "");
+            view.totalTextLabel = Text(go, prefix + " Total Text", "Total");
+            view.totalLabel = Text(go, prefix + " Total", "");
+            var row = new MITETORRaceResultView.ClippingRoundInfo();
+            row.roundLabel = Text(go, prefix + " Round", "");
+            row.clipLabels = new GUIText2[ClipsPerLap];
+            for (int i = 0; i < ClipsPerLap; i++) row.clipLabels[i] = Text(go, prefix + " Clip " + (i + 1), "");
+            row.totalLabel = Text(go, prefix + " Clips", "");
+            view.clippingRoundInfos = new[] { row };
+            go.SetActiveRecursively(false);
+            return view;
+        }
+
+        static GUIText2 Text(GameObject parent, string name, string text)
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            var label = go.AddComponent<GUIText2>();
+            label.text = text;
+            return label;
+        }
+
+        static TextMesh Label(GameObject parent, string name, Vector3 position)
+        {
+            var mesh = Part(parent, name, position).AddComponent<TextMesh>();
+            mesh.text = "0";
+            return mesh;
+        }
+
+        /// <summary>A pedal in the lower corner of the HUD camera's view: a touchpad on a box.</summary>
+        static Touchpad Pedal(MITETORControls controls, string name)
+        {
+            var pedal = Part(controls.gameObject, name, Overlay + new Vector3(0f, -3.5f, 0f));
+            pedal.AddComponent<BoxCollider>().size = new Vector3(2.5f, 2.5f, 1f);
+            return pedal.AddComponent<Touchpad>();
+        }
+
+        /// <summary>A drawn object (a renderer) under parent, at a world position.</summary>
+        static GameObject Part(GameObject parent, string name, Vector3 position)
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            go.transform.position = position;
+            go.AddComponent<MeshRenderer>();
+            return go;
+        }
+
+        /// <summary>
+        /// A straight run along +z: the start places side by side, the start lights, two drift turns
+        /// (left then right; mirrored swaps them), the finish across the whole ground at 140 m, the AI
+        /// pathways on the two lanes. The turns follow each other closely and the finish follows
+        /// the second, so a car that leaves a drift a little crooked still runs through to the finish.
+        /// </summary>
+        static void BuildTrack(string name, bool mirrored)
+        {
+            var root = new GameObject(name);
+            var track = root.AddComponent<MITETORDriftTrack>();
+            Box(root, "Ground", new Vector3(0f, -0.5f, 400f), new Vector3(400f, 1f, 1200f), false);
+            track.startPlaces = new[] { Point(root, "Start Place 1", -Lane, Ride, 0f), Point(root, "Start Place 2", Lane, Ride, 0f) };
+            track.startLights = new Renderer[3];
+            track.startLightOffTextures = new Texture[3];
+            track.startLightOnTextures = new Texture[3];
+            for (int i = 0; i < 3; i++)
+            {
+                track.startLights[i] = Part(root, "Start Light " + (i + 1), new Vector3(2f * i - 2f, 6f, 20f)).renderer;
+                track.startLightOffTextures[i] = new Texture2D(1, 1) { name = "Light Off" };
+                track.startLightOnTextures[i] = new Texture2D(1, 1) { name = i < 2 ? "Light Red" : "Light Green" };
+            }
+            track.aiPathway1 = Pathway(root, "AI Pathway 1", -Lane);
+            track.aiPathway2 = Pathway(root, "AI Pathway 2", Lane);
+            var left = MITETORDriftTurn.Direction.Left;
+            var right = MITETORDriftTurn.Direction.Right;
+            Turn(root, "Turn 1", 40f, mirrored ? right : left);
+            Turn(root, "Turn 2", 88f, mirrored ? left : right);
+            Box(root, "Finish", new Vector3(0f, 2f, 140f), new Vector3(400f, 4f, 2f), true).AddComponent<MITETORDriftFinish>();
+        }
+
+        /// <summary>A drift turn from z: its trigger, a straight drift line on each lane, and two clipping points on the centre line.</summary>
+        static void Turn(GameObject root, string name, float z, MITETORDriftTurn.Direction direction)
+        {
+            var turn = Box(root, name, new Vector3(0f, 1f, z + 20f), new Vector3(24f, 4f, 40f), true).AddComponent<MITETORDriftTurn>();
+            turn.direction = direction;
+            turn.minimumSpeed = 15f;
+            turn.maximumSpeed = 120f;
+            foreach (float x in new[] { -Lane, Lane })
+                turn.gameObject.AddComponent<iTweenPath>().nodes = new List<Vector3> { new Vector3(x, Ride, z - 5f), new Vector3(x, Ride, z + 20f), new Vector3(x, Ride, z + 45f) };
+            turn.clippingPoints = new[] { Point(turn.gameObject, "Clip 1", 0f, Ride, z + 15f), Point(turn.gameObject, "Clip 2", 0f, Ride, z + 30f) };
+        }
+
+        static List<Transform> Pathway(GameObject root, string name, float x)
+        {
+            var waypoints = new List<Transform>();
+            for (int i = 0; i < 6; i++) waypoints.Add(Point(root, name + " " + (i + 1), x, Ride, 100f * i));
+            return waypoints;
+        }
+
+        static Transform Point(GameObject parent, string name, float x, float y, float z)
+        {
+            var point = new GameObject(name).transform;
+            point.parent = parent.transform;
+            point.position = new Vector3(x, y, z);
+            return point;
+        }
+
+        static GameObject Box(GameObject root, string name, Vector3 centre, Vector3 size, bool trigger)
+        {
+            var box = Point(root, name, centre.x, centre.y, centre.z).gameObject;
+            var collider = box.AddComponent<BoxCollider>();
+            collider.size = size;
+            collider.isTrigger = trigger;
+            return box;
+        }
+    }
+}

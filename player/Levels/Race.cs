@@ -1,6 +1,8 @@
 // The host's part: the drift race level and the environment of each track of the tracks data, which
 // the race loads into it.
 using System.Collections.Generic;
+using System.IO;
+using Impossible.Engine.Json;
 using Impossible.Game.Racing;
 using Impossible.Graphics;
 using Impossible.Graphics.Cameras;
@@ -15,15 +17,19 @@ namespace Player
         // The lanes of the two start places, and the clipping points a lap has (two a turn).
         const float Lane = 4f;
         const int ClipsPerLap = 4;
-        // How high a car's origin (where the drift anchor holds it) rides: the drift lines run there.
-        const float Ride = 0.45f;
+        // A car's origin, where the drift anchor holds it, is at the ground: the drift lines run there.
+        const float Ride = 0f;
+        // How far a drift turn's trigger reaches.
+        const float TurnLength = 25f;
         // Where the race's screen furniture (HUD, pedals) is kept, well away from the track.
         static readonly Vector3 Overlay = new Vector3(0f, -1000f, 0f);
 
         static partial void RegisterRace()
         {
             Host.RegisterLevel("Drift Race", BuildRace);
-            var tracks = Tracks.GetInfoList();
+            // The build's environments, one for each track the game ships (read from the shipped data, as a
+            // first run on Android has not copied it out of the package yet).
+            var tracks = JsonMapper.ToObject<List<TrackInfo>>(File.ReadAllText(Path.Combine(dataFolder, "tracks.json")));
             for (int i = 0; i < tracks.Count; i++)
             {
                 string name = tracks[i].name;
@@ -149,9 +155,9 @@ namespace Player
 
         /// <summary>
         /// A straight run along +z: the start places side by side, the start lights, two drift turns
-        /// (left then right; mirrored swaps them), the finish across the whole ground at 140 m, the AI
-        /// pathways on the two lanes. The turns follow each other closely and the finish follows
-        /// the second, so a car that leaves a drift a little crooked still runs through to the finish.
+        /// (left then right; mirrored swaps them), the finish across the whole ground at 117 m, the AI
+        /// pathways on the two lanes. The turns are short, and close to each other and to the finish,
+        /// so a car that leaves a drift a little crooked still runs through to the finish.
         /// </summary>
         static void BuildTrack(string name, bool mirrored)
         {
@@ -173,20 +179,20 @@ namespace Player
             var left = MITETORDriftTurn.Direction.Left;
             var right = MITETORDriftTurn.Direction.Right;
             Turn(root, "Turn 1", 40f, mirrored ? right : left);
-            Turn(root, "Turn 2", 88f, mirrored ? left : right);
-            Box(root, "Finish", new Vector3(0f, 2f, 140f), new Vector3(400f, 4f, 2f), true).AddComponent<MITETORDriftFinish>();
+            Turn(root, "Turn 2", 80f, mirrored ? left : right);
+            Box(root, "Finish", new Vector3(0f, 2f, 117f), new Vector3(400f, 4f, 2f), true).AddComponent<MITETORDriftFinish>();
         }
 
         /// <summary>A drift turn from z: its trigger, a straight drift line on each lane, and two clipping points on the centre line.</summary>
         static void Turn(GameObject root, string name, float z, MITETORDriftTurn.Direction direction)
         {
-            var turn = Box(root, name, new Vector3(0f, 1f, z + 20f), new Vector3(24f, 4f, 40f), true).AddComponent<MITETORDriftTurn>();
+            var turn = Box(root, name, new Vector3(0f, 1f, z + TurnLength / 2f), new Vector3(24f, 4f, TurnLength), true).AddComponent<MITETORDriftTurn>();
             turn.direction = direction;
             turn.minimumSpeed = 15f;
             turn.maximumSpeed = 120f;
             foreach (float x in new[] { -Lane, Lane })
-                turn.gameObject.AddComponent<iTweenPath>().nodes = new List<Vector3> { new Vector3(x, Ride, z - 5f), new Vector3(x, Ride, z + 20f), new Vector3(x, Ride, z + 45f) };
-            turn.clippingPoints = new[] { Point(turn.gameObject, "Clip 1", 0f, Ride, z + 15f), Point(turn.gameObject, "Clip 2", 0f, Ride, z + 30f) };
+                turn.gameObject.AddComponent<iTweenPath>().nodes = new List<Vector3> { new Vector3(x, Ride, z - 5f), new Vector3(x, Ride, z + TurnLength / 2f), new Vector3(x, Ride, z + TurnLength + 5f) };
+            turn.clippingPoints = new[] { Point(turn.gameObject, "Clip 1", 0f, Ride, z + TurnLength / 3f), Point(turn.gameObject, "Clip 2", 0f, Ride, z + TurnLength * 2f / 3f) };
         }
 
         static List<Transform> Pathway(GameObject root, string name, float x)

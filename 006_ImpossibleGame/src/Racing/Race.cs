@@ -253,12 +253,8 @@ namespace Impossible.Game.Racing
 		/// </summary>
 		protected virtual void SetupAICompetitorVehicleController(AICompetitorSettings competitorSettings, GameObject vehicleObject)
 		{
-			// Added while the vehicle is inactive, the controller wakes (and lays its pathway) only
-			// once it has its waypoints.
-			vehicleObject.active = false;
 			AIController controller = (AIController) vehicleObject.AddComponent(GetAIControllerType());
 			controller.waypoints = track.GetAIWaypoints(Array.IndexOf(Settings.competitorSettings, competitorSettings));
-			vehicleObject.active = true;
 		}
 
 		/// <summary>

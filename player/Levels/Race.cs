@@ -65,17 +65,17 @@ namespace Player
             hud.transform.position = Overlay;
             hud.AddComponent<AudioSource>();
             var drift = hud.AddComponent<MITETORDriftHUD>();
-            drift.speedometerGraphic = Part(hud, "Speedometer", new Vector3(-5f, 3f, 0f)).transform;
-            drift.speedGraphic = Part(hud, "Speed Needle", new Vector3(-5f, 3f, 0f)).transform;
-            drift.angleGraphic = Part(hud, "Angle Needle", new Vector3(5f, 3f, 0f)).transform;
-            drift.clipsGraphic = Part(hud, "Clips", new Vector3(0f, 3f, 0f)).transform;
-            drift.speedScoreLabel = Label(hud, "Speed Score", new Vector3(-5f, 2f, 0f));
-            drift.angleScoreLabel = Label(hud, "Angle Score", new Vector3(5f, 2f, 0f));
-            drift.styleScoreLabel = Label(hud, "Style Score", new Vector3(0f, 4f, 0f));
-            drift.clipsScoreLabel = Label(hud, "Clips Score", new Vector3(0f, 2f, 0f));
+            drift.speedometerGraphic = RacePart(hud, "Speedometer", new Vector3(-5f, 3f, 0f)).transform;
+            drift.speedGraphic = RacePart(hud, "Speed Needle", new Vector3(-5f, 3f, 0f)).transform;
+            drift.angleGraphic = RacePart(hud, "Angle Needle", new Vector3(5f, 3f, 0f)).transform;
+            drift.clipsGraphic = RacePart(hud, "Clips", new Vector3(0f, 3f, 0f)).transform;
+            drift.speedScoreLabel = HudLabel(hud, "Speed Score", new Vector3(-5f, 2f, 0f));
+            drift.angleScoreLabel = HudLabel(hud, "Angle Score", new Vector3(5f, 2f, 0f));
+            drift.styleScoreLabel = HudLabel(hud, "Style Score", new Vector3(0f, 4f, 0f));
+            drift.clipsScoreLabel = HudLabel(hud, "Clips Score", new Vector3(0f, 2f, 0f));
             race.hud = hud;
 
-            race.lapResultsViews = new[] { ResultView("P1"), ResultView("P2") };
+            race.lapResultsViews = new[] { LapView("P1"), LapView("P2") };
             race.loadingView = new GameObject("Loading");
             race.loadingView.AddComponent<GUIText2>().text = "Loading...";
 
@@ -98,28 +98,28 @@ namespace Player
         }
 
         /// <summary>A lap result view (hidden until a lap ends): its labels, and one row of clipping scores.</summary>
-        static MITETORRaceResultView ResultView(string prefix)
+        static MITETORRaceResultView LapView(string prefix)
         {
             var go = new GameObject(prefix + " Lap Results");
             var view = go.AddComponent<MITETORRaceResultView>();
-            view.playerNameLabel = Text(go, prefix + " Name", "");
-            view.trackNameLabel = Text(go, prefix + " Track", "");
-            view.speedLabel = Text(go, prefix + " Speed", "");
-            view.angleLabel = Text(go, prefix + " Angle", "");
-            view.styleLabel = Text(go, prefix + " Style", "");
-            view.totalTextLabel = Text(go, prefix + " Total Text", "Total");
-            view.totalLabel = Text(go, prefix + " Total", "");
+            view.playerNameLabel = RaceText(go, prefix + " Name", "");
+            view.trackNameLabel = RaceText(go, prefix + " Track", "");
+            view.speedLabel = RaceText(go, prefix + " Speed", "");
+            view.angleLabel = RaceText(go, prefix + " Angle", "");
+            view.styleLabel = RaceText(go, prefix + " Style", "");
+            view.totalTextLabel = RaceText(go, prefix + " Total Text", "Total");
+            view.totalLabel = RaceText(go, prefix + " Total", "");
             var row = new MITETORRaceResultView.ClippingRoundInfo();
-            row.roundLabel = Text(go, prefix + " Round", "");
+            row.roundLabel = RaceText(go, prefix + " Round", "");
             row.clipLabels = new GUIText2[ClipsPerLap];
-            for (int i = 0; i < ClipsPerLap; i++) row.clipLabels[i] = Text(go, prefix + " Clip " + (i + 1), "");
-            row.totalLabel = Text(go, prefix + " Clips", "");
+            for (int i = 0; i < ClipsPerLap; i++) row.clipLabels[i] = RaceText(go, prefix + " Clip " + (i + 1), "");
+            row.totalLabel = RaceText(go, prefix + " Clips", "");
             view.clippingRoundInfos = new[] { row };
             go.SetActiveRecursively(false);
             return view;
         }
 
-        static GUIText2 Text(GameObject parent, string name, string text)
+        static GUIText2 RaceText(GameObject parent, string name, string text)
         {
             var go = new GameObject(name);
             go.transform.parent = parent.transform;
@@ -128,9 +128,9 @@ namespace Player
             return label;
         }
 
-        static TextMesh Label(GameObject parent, string name, Vector3 position)
+        static TextMesh HudLabel(GameObject parent, string name, Vector3 position)
         {
-            var mesh = Part(parent, name, position).AddComponent<TextMesh>();
+            var mesh = RacePart(parent, name, position).AddComponent<TextMesh>();
             mesh.text = "0";
             return mesh;
         }
@@ -138,13 +138,13 @@ namespace Player
         /// <summary>A pedal in the lower corner of the HUD camera's view: a touchpad on a box.</summary>
         static Touchpad Pedal(MITETORControls controls, string name)
         {
-            var pedal = Part(controls.gameObject, name, Overlay + new Vector3(0f, -3.5f, 0f));
+            var pedal = RacePart(controls.gameObject, name, Overlay + new Vector3(0f, -3.5f, 0f));
             pedal.AddComponent<BoxCollider>().size = new Vector3(2.5f, 2.5f, 1f);
             return pedal.AddComponent<Touchpad>();
         }
 
         /// <summary>A drawn object (a renderer) under parent, at a world position.</summary>
-        static GameObject Part(GameObject parent, string name, Vector3 position)
+        static GameObject RacePart(GameObject parent, string name, Vector3 position)
         {
             var go = new GameObject(name);
             go.transform.parent = parent.transform;
@@ -163,46 +163,46 @@ namespace Player
         {
             var root = new GameObject(name);
             var track = root.AddComponent<MITETORDriftTrack>();
-            Box(root, "Ground", new Vector3(0f, -0.5f, 400f), new Vector3(400f, 1f, 1200f), false);
-            track.startPlaces = new[] { Point(root, "Start Place 1", -Lane, Ride, 0f), Point(root, "Start Place 2", Lane, Ride, 0f) };
+            TrackBox(root, "Ground", new Vector3(0f, -0.5f, 400f), new Vector3(400f, 1f, 1200f), false);
+            track.startPlaces = new[] { TrackPoint(root, "Start Place 1", -Lane, Ride, 0f), TrackPoint(root, "Start Place 2", Lane, Ride, 0f) };
             track.startLights = new Renderer[3];
             track.startLightOffTextures = new Texture[3];
             track.startLightOnTextures = new Texture[3];
             for (int i = 0; i < 3; i++)
             {
-                track.startLights[i] = Part(root, "Start Light " + (i + 1), new Vector3(2f * i - 2f, 6f, 20f)).renderer;
+                track.startLights[i] = RacePart(root, "Start Light " + (i + 1), new Vector3(2f * i - 2f, 6f, 20f)).renderer;
                 track.startLightOffTextures[i] = new Texture2D(1, 1) { name = "Light Off" };
                 track.startLightOnTextures[i] = new Texture2D(1, 1) { name = i < 2 ? "Light Red" : "Light Green" };
             }
-            track.aiPathway1 = Pathway(root, "AI Pathway 1", -Lane);
-            track.aiPathway2 = Pathway(root, "AI Pathway 2", Lane);
+            track.aiPathway1 = AIPathway(root, "AI Pathway 1", -Lane);
+            track.aiPathway2 = AIPathway(root, "AI Pathway 2", Lane);
             var left = MITETORDriftTurn.Direction.Left;
             var right = MITETORDriftTurn.Direction.Right;
-            Turn(root, "Turn 1", 40f, mirrored ? right : left);
-            Turn(root, "Turn 2", 80f, mirrored ? left : right);
-            Box(root, "Finish", new Vector3(0f, 2f, 117f), new Vector3(400f, 4f, 2f), true).AddComponent<MITETORDriftFinish>();
+            DriftTurn(root, "Turn 1", 40f, mirrored ? right : left);
+            DriftTurn(root, "Turn 2", 80f, mirrored ? left : right);
+            TrackBox(root, "Finish", new Vector3(0f, 2f, 117f), new Vector3(400f, 4f, 2f), true).AddComponent<MITETORDriftFinish>();
         }
 
         /// <summary>A drift turn from z: its trigger, a straight drift line on each lane, and two clipping points on the centre line.</summary>
-        static void Turn(GameObject root, string name, float z, MITETORDriftTurn.Direction direction)
+        static void DriftTurn(GameObject root, string name, float z, MITETORDriftTurn.Direction direction)
         {
-            var turn = Box(root, name, new Vector3(0f, 1f, z + TurnLength / 2f), new Vector3(24f, 4f, TurnLength), true).AddComponent<MITETORDriftTurn>();
+            var turn = TrackBox(root, name, new Vector3(0f, 1f, z + TurnLength / 2f), new Vector3(24f, 4f, TurnLength), true).AddComponent<MITETORDriftTurn>();
             turn.direction = direction;
             turn.minimumSpeed = 15f;
             turn.maximumSpeed = 120f;
             foreach (float x in new[] { -Lane, Lane })
                 turn.gameObject.AddComponent<iTweenPath>().nodes = new List<Vector3> { new Vector3(x, Ride, z - 5f), new Vector3(x, Ride, z + TurnLength / 2f), new Vector3(x, Ride, z + TurnLength + 5f) };
-            turn.clippingPoints = new[] { Point(turn.gameObject, "Clip 1", 0f, Ride, z + TurnLength / 3f), Point(turn.gameObject, "Clip 2", 0f, Ride, z + TurnLength * 2f / 3f) };
+            turn.clippingPoints = new[] { TrackPoint(turn.gameObject, "Clip 1", 0f, Ride, z + TurnLength / 3f), TrackPoint(turn.gameObject, "Clip 2", 0f, Ride, z + TurnLength * 2f / 3f) };
         }
 
-        static List<Transform> Pathway(GameObject root, string name, float x)
+        static List<Transform> AIPathway(GameObject root, string name, float x)
         {
             var waypoints = new List<Transform>();
-            for (int i = 0; i < 6; i++) waypoints.Add(Point(root, name + " " + (i + 1), x, Ride, 100f * i));
+            for (int i = 0; i < 6; i++) waypoints.Add(TrackPoint(root, name + " " + (i + 1), x, Ride, 100f * i));
             return waypoints;
         }
 
-        static Transform Point(GameObject parent, string name, float x, float y, float z)
+        static Transform TrackPoint(GameObject parent, string name, float x, float y, float z)
         {
             var point = new GameObject(name).transform;
             point.parent = parent.transform;
@@ -210,9 +210,9 @@ namespace Player
             return point;
         }
 
-        static GameObject Box(GameObject root, string name, Vector3 centre, Vector3 size, bool trigger)
+        static GameObject TrackBox(GameObject root, string name, Vector3 centre, Vector3 size, bool trigger)
         {
-            var box = Point(root, name, centre.x, centre.y, centre.z).gameObject;
+            var box = TrackPoint(root, name, centre.x, centre.y, centre.z).gameObject;
             var collider = box.AddComponent<BoxCollider>();
             collider.size = size;
             collider.isTrigger = trigger;

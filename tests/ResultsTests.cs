@@ -35,9 +35,69 @@ public class ResultsTests
         return play;
     }
 
+    /// <summary>A new player named Ann through practice, Long Beach and the 370z into the race, holding the throttle for seconds (then letting go).</summary>
+    static Play Race(float seconds)
+    {
+        var play = new Play();
+        MITETORProfiles.Current.username = "Ann";
+        play.Do("wait 1", "swipe 1800", "tap 480 320", "wait 1", "tap 480 320", "wait 1", "tap 480 320", "wait 1", "tap 480 320", "wait 1", "tap 480 320", "wait 0.1");
+        play.Do("touch Throttle", "wait " + seconds, "untouch Throttle");
+        return play;
+    }
+
+    static MITETORRaceResultContainer Container
+    {
+        get { return GameObject.Find("Race Result Container").GetComponent<MITETORRaceResultContainer>(); }
+    }
+
     static MITETORProfile SavedProfile(Play play)
     {
         return Impossible.Engine.Json.JsonMapper.ToObject<MITETORProfile>(File.ReadAllText(Path.Combine(play.Save, "profile-player.json")));
+    }
+
+    [Fact]
+    public void AfterARaceTheViewsShowBothScoresTheWinnerIsCountedAndShownByTheRecords()
+    {
+        var play = Race(55);
+        var results = Container.results;
+        var screen = play.Screen;
+        Assert.Contains("== level: UI - Race Results", screen);
+        Assert.Contains("text Player 1 Name: Ann\n", screen);
+        Assert.Contains("text Player 1 Total: " + results[0].Score.ToString("0") + "\n", screen);
+        Assert.Contains("text Player 2 Total: " + results[1].Score.ToString("0") + "\n", screen);
+        Assert.Contains("text Player 1 Round 2 Clips: " + results[0].laps[1].ClipScore.ToString("0") + "\n", screen);
+        bool won = results[0].Score > results[1].Score;
+        Assert.Contains("text Race Result Status: " + (won ? "Ann" : "Player") + " wins!\n", screen);
+        var profile = SavedProfile(play);
+        Assert.Equal(won ? 1.0 : 0.0, profile.GetStatisticValue("total-wins"));
+        Assert.Equal(1.0, profile.GetStatisticValue("total-times-played"));
+        screen = play.Do("tap Back Button", "wait 1", "swipe 1440", "tap 480 320", "wait 1");
+        Assert.Contains("text Times Played: 1\n", screen);
+        Assert.Contains("text Wins: " + (won ? 1 : 0) + "\n", screen);
+    }
+
+    [Fact]
+    public void ThePostButtonsPrintThePlayersScoreThroughTheSocialStandIn()
+    {
+        var play = Race(55);
+        string score = Container.results[0].Score.ToString("0");
+        var printed = new StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(printed);
+        try { play.Do("tap Facebook Button", "tap Twitter Button"); }
+        finally { System.Console.SetOut(stdout); }
+        Assert.Contains("[facebook] post: Beat me at MITETOR Pro Drift! | Check out the score I got on MITETOR Pro Drift!. I just scored " + score + ". |", printed.ToString());
+        Assert.Contains("[twitter] post: I just scored " + score + " on MITETOR Pro Drift!.", printed.ToString());
+    }
+
+    [Fact]
+    public void ARaceQuitBeforeItsEndShowsNoScoreHidesThePostButtonsAndCountsNothing()
+    {
+        var play = Race(3);
+        var screen = play.Do("doubletap 480 600", "click Quit", "wait 1");
+        Assert.Contains("text Race Result Status: No score to display...tied at zero.\n", screen);
+        Assert.DoesNotContain("Facebook Button", screen);
+        Assert.Equal(0.0, SavedProfile(play).GetStatisticValue("total-times-played"));
     }
 
     [Theory]
@@ -74,7 +134,8 @@ public class ResultsTests
     public void NextGoesOnByGameType(MITETORGameType gameType, string node)
     {
         var play = AtResults(10f, 5f, gameType);
-        play.Do("tap Next Button");
+        var screen = play.Do("tap Next Button", "wait 0.5");
+        if (node == "Race") Assert.Contains("== level: Drift Race", screen);
         Assert.Equal(node, GameObject.Find("Globals").GetComponent<MITETORGlobal>().uiFlow.CurrentNode.name);
     }
 }

@@ -242,6 +242,8 @@ public class NOSUIRaceResultsScene : NOSUIScene
         if (raceResultContainerObject != null)
         {
             raceResultContainer = raceResultContainerObject.GetComponent<MITETORRaceResultContainer>();
+            // A race quit before its end has set no results.
+            if (raceResultContainer.results == null) raceResultContainer.ClearResults();
 
             for (int i = 0; i < raceResultContainer.results.Count; i++)
             {
@@ -318,6 +320,7 @@ public class NOSUIRaceResultsScene : NOSUIScene
 
     private void CollectSubmitStats()
     {
+        if (!IsNetworked && raceResultContainer.results.Count < 2) return;
         ScoreProfileStats();
 
         if (glob.gameState.IsGameTypeCareer())

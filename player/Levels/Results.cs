@@ -8,8 +8,8 @@ namespace Player
 {
     public static partial class Levels
     {
-        // One clipping row a lap, one clip label a clipping point of the lap (as the race's lap views).
-        const int ResultRounds = 2, ResultClips = 4;
+        // One clipping row for each of the race's two laps, with a label for each clipping point of the lap.
+        const int ResultRounds = 2;
 
         static partial void RegisterResults()
         {
@@ -69,8 +69,8 @@ namespace Player
             for (int r = 0; r < ResultRounds; r++)
             {
                 string round = prefix + " Round " + (r + 1);
-                var row = new MITETORRaceResultView.ClippingRoundInfo { roundLabel = ResultsLabel(go, round), totalLabel = ResultsLabel(go, round + " Clips"), clipLabels = new GUIText2[ResultClips] };
-                for (int c = 0; c < ResultClips; c++) row.clipLabels[c] = ResultsLabel(go, round + " Clip " + (c + 1));
+                var row = new MITETORRaceResultView.ClippingRoundInfo { roundLabel = ResultsLabel(go, round), totalLabel = ResultsLabel(go, round + " Clips"), clipLabels = new GUIText2[ClipsPerLap] };
+                for (int c = 0; c < ClipsPerLap; c++) row.clipLabels[c] = ResultsLabel(go, round + " Clip " + (c + 1));
                 view.clippingRoundInfos[r] = row;
             }
             return view;

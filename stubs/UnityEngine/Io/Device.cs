@@ -48,118 +48,21 @@ namespace UnityEngine
         }
     }
 
-    // Kept in PlayerPrefs.txt in the save folder, one "kind key value" line each (kind i, f or s;
-    // key and value escaped), written on every change.
+    // Kept in PlayerPrefs.txt in the save folder, a "key<TAB>value" line each; the game only reads ints.
     public static class PlayerPrefs
     {
-        static Dictionary<string, object> values;
-        static string loadedFrom;
-
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
-
-        static Dictionary<string, object> Values {
-            get {
-                string path = FilePath;
-                if (values == null || loadedFrom != path) {
-                    values = new Dictionary<string, object>();
-                    loadedFrom = path;
-                    if (File.Exists(path)) {
-                        foreach (string line in File.ReadAllLines(path)) {
-                            string[] parts = line.Split('\t');
-                            if (parts.Length != 3)
-                                continue;
-                            string key = Uri.UnescapeDataString(parts[1]);
-                            string text = Uri.UnescapeDataString(parts[2]);
-                            if (parts[0] == "i")
-                                values[key] = int.Parse(text, CultureInfo.InvariantCulture);
-                            else if (parts[0] == "f")
-                                values[key] = float.Parse(text, CultureInfo.InvariantCulture);
-                            else
-                                values[key] = text;
-                        }
-                    }
-                }
-                return values;
-            }
-        }
-
-        internal static void Forget()
-        {
-            values = null;
-            loadedFrom = null;
-        }
-
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            Values[key] = value;
-            Save();
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = value;
-            Save();
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, string.Empty);
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            Values[key] = value;
-            Save();
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-                Save();
-        }
-
-        public static void Save()
-        {
-            List<string> lines = new List<string>();
-            foreach (KeyValuePair<string, object> kv in Values) {
-                string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string text = kv.Value is float ? ((float)kv.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
-                lines.Add(kind + "\t" + Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(text ?? string.Empty));
+            string path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+            if (File.Exists(path)) {
+                foreach (string line in File.ReadAllLines(path)) {
+                    string[] parts = line.Split('\t');
+                    int value;
+                    if (parts.Length == 2 && parts[0] == key && int.TryParse(parts[1], out value))
+                        return value;
+                }
             }
-            File.WriteAllLines(FilePath, lines);
+            return 0;
         }
     }
 

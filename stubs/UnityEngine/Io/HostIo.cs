@@ -250,7 +250,7 @@ namespace UnityEngine
 
         #endregion
 
-        // Forgets input, the GUI queue, last pass and GUI state, the loaded PlayerPrefs, the started
+        // Forgets input, the GUI queue, last pass and GUI state, the started
         // location service and the autorotate flags. The host's device settings stay.
         static partial void ResetIo()
         {
@@ -268,7 +268,6 @@ namespace UnityEngine
             Input.mouse = Vector3.zero;
             Input.tilt = Vector3.zero;
             GUI.ResetAll();
-            PlayerPrefs.Forget();
             iPhoneSettings.locationServiceStatus = LocationServiceStatus.Stopped;
             iPhoneKeyboard.autorotateToPortrait = true;
             iPhoneKeyboard.autorotateToPortraitUpsideDown = true;

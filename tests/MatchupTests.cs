@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using Impossible.Engine.Json;
 using Impossible.Graphics;
 using Impossible.Net;
@@ -96,8 +97,20 @@ public class MatchupTests
         b.Read();
     }
 
+    // Both devices meet in the matchup screen (the first to come waits for the other).
+    static void Meet(Device a, Device b)
+    {
+        Both(a, b, "wait 1");
+        Assert.Contains("Matchup Status: Match ready!", a.Screen);
+        Assert.Contains("Player2 Name: Bob", a.Screen);
+        Assert.Contains("Player2 Name: Alice", b.Screen);
+        Both(a, b, "wait 6");
+        Assert.Contains("== level: Drift Race", b.Screen);
+        Both(a, b, "touch Throttle");
+    }
+
     [Fact]
-    public void TwoPlayersMeetRaceEachOtherAndBothResultsShowTheWinner()
+    public void TwoPlayersRaceEachOtherToTheSameResultsAndOneWhoStaysWhenTheOtherLeavesWins()
     {
         var free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
@@ -113,12 +126,26 @@ public class MatchupTests
                 Assert.Contains("== level: UI - Matchup", device.Screen);
             }
             Assert.Contains("Matchup Status: Waiting for an opponent...", a.Screen);
-            Both(a, b, "wait 1");
-            Assert.Contains("Matchup Status: Match ready!", a.Screen);
-            Assert.Contains("Player2 Name: Bob", a.Screen);
-            Assert.Contains("Player2 Name: Alice", b.Screen);
-            Both(a, b, "wait 6");
-            Assert.Contains("== level: Drift Race", a.Screen);
+            Meet(a, b);
+            // Each side's race ends once the opponent's car, moved by the other side, has crossed the finish twice.
+            Both(a, b, "wait 60");
+            var status = Regex.Match(a.Screen, "Race Result Status: (Alice wins!|Bob wins!|Tie game!)").Value;
+            Assert.True(status != "", a.Screen + a.Log);
+            foreach (var device in new[] { a, b })
+            {
+                Assert.Contains(status, device.Screen);
+                Assert.Contains("Name: Alice", device.Screen);
+                Assert.Contains("Name: Bob", device.Screen);
+            }
+
+            // A rematch, which Bob leaves once Alice has scored.
+            Both(a, b, "untouch Throttle");
+            a.Do("tap Next Button");
+            b.Do("tap Next Button");
+            Meet(a, b);
+            Both(a, b, "wait 12");
+            b.Send("quit");
+            Assert.Contains("Race Result Status: Opponent left the game, by default you win!", a.Do("wait 3"));
         }
     }
 

@@ -514,8 +514,9 @@ public class MITETORDriftRace : Race {
 			if(matchupGame != null) {
 				int idx = 0;
 				// On a networked client the local player's results are taken from index 1, and the
-				// server's from index 0. The same mapping is used in EpilogueSequence.
-				if(Network.isClient) {
+				// server's from index 0. The same mapping is used in EpilogueSequence. A client's seat 0
+				// is the server's car, also after the server has left (this runs again then).
+				if(competitors[0].controller is Impossible.Simulation.Vehicles.NetworkController) {
 					if(competitorResults.Count > 1) idx = 1;
 				}
 				results = CreateRaceResultsPlayerData(idx, competitorResults[idx], competitorLapDetails[idx]);
@@ -589,9 +590,10 @@ public class MITETORDriftRace : Race {
 
 	public IEnumerator CountdownToMatchEnd() {
 		Impossible.Debug.Logs.Info("CountdownToMatchEnd finishing...");
-		yield return new WaitForSeconds(1.0f);
-		// The network message queue is paused before the scene change.
+		// The network message queue is paused until the results scene, so an opponent who gets
+		// there first and leaves the match does not take its results from this side.
 		Network.isMessageQueueRunning = false;
+		yield return new WaitForSeconds(1.0f);
 		Objects.FindRequiredObject<MITETORGlobal>().uiFlow.Advance().LoadScene();
 	}
 	

@@ -8,7 +8,5 @@ namespace Impossible.Graphics
 	public class GUITexture2 : MonoBehaviour
 	{
 
-		public Texture texture;
-
 	}
 }

@@ -34,10 +34,6 @@ namespace Impossible.Input
 			{
 				return enabled;
 			}
-			set
-			{
-				enabled = value;
-			}
 		}
 
 		public abstract void HandlePress(Press press);

@@ -11,8 +11,6 @@ namespace Impossible.Input
 	{
 
 		private PressPhase phase;
-		private int fingerId;
-		private int tapCount;
 		private Vector2 position;
 
 		public Press(Touch touch)
@@ -23,8 +21,6 @@ namespace Impossible.Input
 		public Press(PressPhase phase, int fingerId, int tapCount, Vector2 position)
 		{
 			this.phase = phase;
-			this.fingerId = fingerId;
-			this.tapCount = tapCount;
 			this.position = position;
 		}
 
@@ -33,22 +29,6 @@ namespace Impossible.Input
 			get
 			{
 				return phase;
-			}
-		}
-
-		public int FingerId
-		{
-			get
-			{
-				return fingerId;
-			}
-		}
-
-		public int TapCount
-		{
-			get
-			{
-				return tapCount;
 			}
 		}
 

@@ -46,12 +46,6 @@ namespace UnityEngine
             set { m_GameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
         public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
@@ -59,24 +53,14 @@ namespace UnityEngine
         public Collider collider { get { return m_GameObject.collider; } }
         public Camera camera { get { return m_GameObject.camera; } }
 
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             m_GameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            m_GameObject.SendMessage(methodName, null, options);
         }
     }
 
@@ -114,55 +98,14 @@ namespace UnityEngine
             return Host.StartCoroutine(this, routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            IEnumerator routine = Messages.Call(this, methodName, value) as IEnumerator;
-            if (routine == null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            return Host.StartCoroutine(this, routine, methodName);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            Host.StopCoroutines(this, methodName);
-        }
-
         public void StopAllCoroutines()
         {
             Host.StopCoroutines(this, null);
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            Host.AddInvoke(this, methodName, time, -1);
-        }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Host.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Host.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Host.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Host.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Host.IsInvoking(this, methodName);
         }
 
         public static void print(object message)

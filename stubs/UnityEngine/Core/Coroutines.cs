@@ -46,8 +46,6 @@ namespace UnityEngine
         internal bool m_Done;
 
         public bool isDone { get { return m_Done; } }
-
-        public float progress { get { return m_Done ? 1f : 0f; } }
     }
 
     public static partial class Host
@@ -179,16 +177,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
         {
             s_Invokes.Add(new Invocation { owner = owner, method = method, due = Time.s_Time + time, rate = rate });
-        }
-
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
-        {
-            s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
         }
 
         // Each invoke fires at most once a frame.

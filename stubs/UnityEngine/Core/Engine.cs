@@ -52,23 +52,14 @@ namespace UnityEngine
         {
             return Host.FindTemplate(path);
         }
-
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object o = Host.FindTemplate(path);
-            return systemTypeInstance.IsInstanceOfType(o) ? o : null;
-        }
     }
 
     // Printed to standard error.
     public static class Debug
     {
         public static void Log(object message) { Write("[log] ", message); }
-        public static void Log(object message, Object context) { Write("[log] ", message); }
         public static void LogWarning(object message) { Write("[warning] ", message); }
-        public static void LogWarning(object message, Object context) { Write("[warning] ", message); }
         public static void LogError(object message) { Write("[error] ", message); }
-        public static void LogError(object message, Object context) { Write("[error] ", message); }
 
         internal static void LogException(Exception e)
         {
@@ -100,7 +91,5 @@ namespace UnityEngine
         internal readonly Type[] types;
 
         public RequireComponent(Type requiredComponent) { types = new[] { requiredComponent }; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { types = new[] { requiredComponent, requiredComponent2 }; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { types = new[] { requiredComponent, requiredComponent2, requiredComponent3 }; }
     }
 }

@@ -21,12 +21,6 @@ namespace UnityEngine
             m_Transform = (Transform)Component.Create(typeof(Transform), this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
-        }
-
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }
@@ -194,11 +188,6 @@ namespace UnityEngine
                         received |= Messages.Send(c, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
 
         // "Name" is the first active object of that name; "a/b" also matches the parents' names,

@@ -19,7 +19,6 @@ namespace UnityEngine
         static int s_BuildDepth;
         static readonly List<Component> s_Unwoken = new List<Component>();
         static readonly List<Object> s_DestroyQueue = new List<Object>();
-        static readonly List<KeyValuePair<double, Object>> s_TimedDestroys = new List<KeyValuePair<double, Object>>();
 
         static partial void BeginInputFrame();
         static partial void StepPhysics();
@@ -29,7 +28,6 @@ namespace UnityEngine
         static partial void ResetIo();
         static partial void ResetPhysics();
         static partial void ResetNetwork();
-        static partial void ResetMaths();
 
         public static string LevelName { get; private set; } = "";
 
@@ -205,12 +203,6 @@ namespace UnityEngine
             Dispatch("OnGUI");
             EndGUIPass();
 
-            foreach (var timed in s_TimedDestroys.ToArray())
-                if (Time.s_Time + 1e-4 >= timed.Key)
-                {
-                    s_TimedDestroys.Remove(timed);
-                    QueueDestroy(timed.Value);
-                }
             while (s_DestroyQueue.Count > 0)
             {
                 Object o = s_DestroyQueue[0];
@@ -320,11 +312,6 @@ namespace UnityEngine
             s_DestroyQueue.Add(o);
         }
 
-        internal static void QueueDestroy(Object o, float delay)
-        {
-            s_TimedDestroys.Add(new KeyValuePair<double, Object>(Time.s_Time + delay, o));
-        }
-
         internal static void DestroyNow(Object o)
         {
             if (!Object.IsAlive(o))
@@ -424,7 +411,6 @@ namespace UnityEngine
             s_BuildDepth = 0;
             s_Unwoken.Clear();
             s_DestroyQueue.Clear();
-            s_TimedDestroys.Clear();
             s_Coroutines.Clear();
             s_Invokes.Clear();
             LevelName = "";
@@ -435,7 +421,6 @@ namespace UnityEngine
             ResetIo();
             ResetPhysics();
             ResetNetwork();
-            ResetMaths();
         }
     }
 }

@@ -37,11 +37,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool Has(Object target, string method)
-        {
-            return Find(target.GetType(), method) != null;
-        }
-
         // Calls the method if the target has it; an IEnumerator it returns runs as a coroutine.
         // Exceptions are logged, as the engine does. True if the target had the method.
         internal static bool Send(Object target, string method, object arg)

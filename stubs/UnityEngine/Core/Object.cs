@@ -55,14 +55,6 @@ namespace UnityEngine
             Host.QueueDestroy(obj);
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            if (t <= 0)
-                Host.QueueDestroy(obj);
-            else
-                Host.QueueDestroy(obj, t);
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             Host.DestroyNow(obj);

@@ -9,11 +9,8 @@ namespace UnityEngine
     {
         bool playing;
 
-        public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
 
         // Playing from Play until Stop or Pause (clips have no length here).
         public bool isPlaying { get { return playing; } }
@@ -24,11 +21,6 @@ namespace UnityEngine
         }
 
         public void Stop()
-        {
-            playing = false;
-        }
-
-        public void Pause()
         {
             playing = false;
         }

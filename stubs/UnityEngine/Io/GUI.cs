@@ -252,11 +252,6 @@ namespace UnityEngine
             return Slider("VerticalSlider", position, value, topValue, bottomValue);
         }
 
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue, GUIStyle slider, GUIStyle thumb)
-        {
-            return Slider("VerticalSlider", position, value, topValue, bottomValue);
-        }
-
         // The value stays between the two ends, whichever is larger.
         static float Slider(string kind, Rect position, float value, float start, float end)
         {

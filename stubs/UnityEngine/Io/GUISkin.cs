@@ -12,11 +12,6 @@ namespace UnityEngine
         public GUIStyle()
         {
         }
-
-        public GUIStyle(GUIStyle other)
-        {
-            name = other.name;
-        }
     }
 
     [Serializable]
@@ -25,8 +20,6 @@ namespace UnityEngine
         public static GUIContent none = new GUIContent(string.Empty);
 
         public string text = string.Empty;
-        public Texture image;
-        public string tooltip = string.Empty;
 
         public GUIContent()
         {
@@ -35,17 +28,6 @@ namespace UnityEngine
         public GUIContent(string text)
         {
             this.text = text;
-        }
-
-        public GUIContent(Texture image)
-        {
-            this.image = image;
-        }
-
-        public GUIContent(string text, Texture image)
-        {
-            this.text = text;
-            this.image = image;
         }
     }
 

@@ -36,7 +36,7 @@ namespace UnityEngine
 
         public static void ReleaseKey(KeyCode key)
         {
-            Queue(key, () => { Input.keysHeld.Remove(key); Input.keysUp.Add(key); });
+            Queue(key, () => Input.keysHeld.Remove(key));
         }
 
         public static void PressMouseButton(int button)
@@ -60,11 +60,11 @@ namespace UnityEngine
         {
             Queue("finger" + fingerId, () => {
                 Input.touchList.RemoveAll(t => t.fingerId == fingerId);
-                Input.touchList.Add(new Touch(fingerId, position, Vector2.zero, tapCount, TouchPhase.Began));
+                Input.touchList.Add(new Touch(fingerId, position, tapCount, TouchPhase.Began));
             });
         }
 
-        // The finger moves to a point: phase Moved for one frame, with the step as deltaPosition.
+        // The finger moves to a point: phase Moved for one frame.
         public static void TouchMove(int fingerId, Vector2 position)
         {
             Queue("finger" + fingerId, () => {
@@ -72,7 +72,7 @@ namespace UnityEngine
                 if (i < 0)
                     return;
                 Touch old = Input.touchList[i];
-                Input.touchList[i] = new Touch(fingerId, position, position - old.position, old.tapCount, TouchPhase.Moved);
+                Input.touchList[i] = new Touch(fingerId, position, old.tapCount, TouchPhase.Moved);
             });
         }
 
@@ -84,14 +84,8 @@ namespace UnityEngine
                 if (i < 0)
                     return;
                 Touch old = Input.touchList[i];
-                Input.touchList[i] = new Touch(fingerId, old.position, Vector2.zero, old.tapCount, TouchPhase.Ended);
+                Input.touchList[i] = new Touch(fingerId, old.position, old.tapCount, TouchPhase.Ended);
             });
-        }
-
-        // A value added to Input.GetAxis(axis) (e.g. "Horizontal") until set again.
-        public static void SetAxis(string axis, float value)
-        {
-            Input.hostAxes[axis] = value;
         }
 
         // Device tilt (Input.acceleration, in g); takes effect at once.
@@ -104,7 +98,6 @@ namespace UnityEngine
         {
             // last frame's one-frame states run out
             Input.keysDown.Clear();
-            Input.keysUp.Clear();
             for (int b = 0; b < 3; b++) {
                 Input.buttonsDown[b] = false;
                 Input.buttonsUp[b] = false;
@@ -113,7 +106,7 @@ namespace UnityEngine
             for (int i = 0; i < Input.touchList.Count; i++) {
                 Touch t = Input.touchList[i];
                 if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved)
-                    Input.touchList[i] = new Touch(t.fingerId, t.position, Vector2.zero, t.tapCount, TouchPhase.Stationary);
+                    Input.touchList[i] = new Touch(t.fingerId, t.position, t.tapCount, TouchPhase.Stationary);
             }
 
             // then the host's changes, one per key, button or finger
@@ -258,13 +251,11 @@ namespace UnityEngine
             Input.touchList.Clear();
             Input.keysHeld.Clear();
             Input.keysDown.Clear();
-            Input.keysUp.Clear();
             for (int b = 0; b < 3; b++) {
                 Input.buttonsHeld[b] = false;
                 Input.buttonsDown[b] = false;
                 Input.buttonsUp[b] = false;
             }
-            Input.hostAxes.Clear();
             Input.mouse = Vector3.zero;
             Input.tilt = Vector3.zero;
             GUI.ResetAll();

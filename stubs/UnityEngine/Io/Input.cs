@@ -15,7 +15,6 @@ namespace UnityEngine
     // The engine's key codes for the keys the code and the host use.
     public enum KeyCode
     {
-        None = 0,
         Space = 32,
         KeypadMinus = 269,
         KeypadPlus = 270,
@@ -30,22 +29,19 @@ namespace UnityEngine
     {
         int m_FingerId;
         Vector2 m_Position;
-        Vector2 m_DeltaPosition;
         int m_TapCount;
         TouchPhase m_Phase;
 
-        internal Touch(int fingerId, Vector2 position, Vector2 deltaPosition, int tapCount, TouchPhase phase)
+        internal Touch(int fingerId, Vector2 position, int tapCount, TouchPhase phase)
         {
             m_FingerId = fingerId;
             m_Position = position;
-            m_DeltaPosition = deltaPosition;
             m_TapCount = tapCount;
             m_Phase = phase;
         }
 
         public int fingerId { get { return m_FingerId; } }
         public Vector2 position { get { return m_Position; } }
-        public Vector2 deltaPosition { get { return m_DeltaPosition; } }
         public int tapCount { get { return m_TapCount; } }
         public TouchPhase phase { get { return m_Phase; } }
     }
@@ -57,22 +53,13 @@ namespace UnityEngine
         internal static readonly List<Touch> touchList = new List<Touch>();
         internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         internal static readonly bool[] buttonsHeld = new bool[3];
         internal static readonly bool[] buttonsDown = new bool[3];
         internal static readonly bool[] buttonsUp = new bool[3];
-        internal static readonly Dictionary<string, float> hostAxes = new Dictionary<string, float>();
         internal static Vector3 mouse;
         internal static Vector3 tilt;
 
         public static Touch[] touches { get { return touchList.ToArray(); } }
-
-        public static int touchCount { get { return touchList.Count; } }
-
-        public static Touch GetTouch(int index)
-        {
-            return touchList[index];
-        }
 
         // On a phone the mouse position follows the first touch (set when touches change).
         public static Vector3 mousePosition { get { return mouse; } }
@@ -102,17 +89,10 @@ namespace UnityEngine
             return keysDown.Contains(key);
         }
 
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return keysUp.Contains(key);
-        }
-
-        // "Horizontal": right arrow minus left arrow; "Vertical": up minus down; plus any value the
-        // host set for the axis, clamped to -1..1.
+        // "Horizontal": right arrow minus left arrow; "Vertical": up minus down; clamped to -1..1.
         public static float GetAxis(string axisName)
         {
-            float value;
-            hostAxes.TryGetValue(axisName, out value);
+            float value = 0f;
             if (axisName == "Horizontal") {
                 value += (GetKey(KeyCode.RightArrow) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) ? 1f : 0f);
             } else if (axisName == "Vertical") {

@@ -115,16 +115,6 @@ namespace UnityEngine
             pixels = (Color[])colors.Clone();
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return pixels[y * m_Width + x];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            pixels[y * m_Width + x] = color;
-        }
-
         public void Apply()
         {
         }
@@ -196,22 +186,6 @@ namespace UnityEngine
             }
             bounds = new Bounds((min + max) * 0.5f, max - min);
         }
-
-        // Each vertex's normal is the average of the faces it belongs to.
-        public void RecalculateNormals()
-        {
-            Vector3[] sums = new Vector3[m_Vertices.Length];
-            for (int t = 0; t + 2 < m_Triangles.Length; t += 3) {
-                int a = m_Triangles[t], b = m_Triangles[t + 1], c = m_Triangles[t + 2];
-                Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                sums[a] += face;
-                sums[b] += face;
-                sums[c] += face;
-            }
-            for (int i = 0; i < sums.Length; i++)
-                sums[i] = sums[i].normalized;
-            m_Normals = sums;
-        }
     }
 
     public class MeshFilter : Component
@@ -237,7 +211,6 @@ namespace UnityEngine
 
         public Material sharedMaterial {
             get { return m_Material; }
-            set { m_Material = value; }
         }
 
         // This renderer's own copy of its material, made on first use (from the shared one, or a
@@ -252,11 +225,6 @@ namespace UnityEngine
                 return m_Material;
             }
             set { m_Material = value; }
-        }
-
-        public Material[] materials {
-            get { return new Material[] { material }; }
-            set { m_Material = value != null && value.Length > 0 ? value[0] : null; }
         }
 
         // World-aligned box round the MeshFilter's mesh bounds (a unit cube when there is none),
@@ -312,18 +280,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float depth;
         public int cullingMask = -1;
-
-        // The first enabled camera tagged "MainCamera".
-        public static Camera main {
-            get {
-                foreach (Object o in Object.FindObjectsOfType(typeof(Camera))) {
-                    Camera c = (Camera)o;
-                    if (c.enabled && c.gameObject.tag == "MainCamera")
-                        return c;
-                }
-                return null;
-            }
-        }
 
         public Rect pixelRect {
             get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }

@@ -35,46 +35,6 @@ namespace UnityEngine
             get { return m_Keys.Count; }
         }
 
-        public Keyframe this[int index]
-        {
-            get { return m_Keys[index]; }
-        }
-
-        // Adds the key in time order and returns its index; −1 when a key already has that time.
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time)
-            {
-                index++;
-            }
-            if (index < m_Keys.Count && m_Keys[index].time == key.time)
-            {
-                return -1;
-            }
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
-        // Adds a key whose tangents follow its neighbours (the slope between them), so the curve
-        // passes smoothly through it.
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index < 0)
-            {
-                return index;
-            }
-            Keyframe before = m_Keys[index > 0 ? index - 1 : index];
-            Keyframe after = m_Keys[index < m_Keys.Count - 1 ? index + 1 : index];
-            if (after.time > before.time)
-            {
-                float slope = (after.value - before.value) / (after.time - before.time);
-                m_Keys[index] = new Keyframe(time, value, slope, slope);
-            }
-            return index;
-        }
-
         // Before the first key the first value, after the last key the last value; between keys
         // the cubic Hermite segment through both keys with the left key's outTangent and the right
         // key's inTangent. An infinite tangent makes a step (the left value holds).

@@ -19,18 +19,9 @@ namespace UnityEngine
             m_OutTangent = 0.0f;
         }
 
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
-        }
-
         public float time
         {
             get { return m_Time; }
-            set { m_Time = value; }
         }
 
         public float value
@@ -43,14 +34,12 @@ namespace UnityEngine
         public float inTangent
         {
             get { return m_InTangent; }
-            set { m_InTangent = value; }
         }
 
         // Slope (value per unit time) leaving the key.
         public float outTangent
         {
             get { return m_OutTangent; }
-            set { m_OutTangent = value; }
         }
     }
 }

@@ -6,11 +6,8 @@ namespace UnityEngine
     public struct Mathf
     {
         public const float PI = 3.14159274f;
-        public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180.0f;
         public const float Rad2Deg = 180.0f / PI;
-        public const float Epsilon = float.Epsilon;
 
         public static float Sin(float f) { return (float)System.Math.Sin(f); }
         public static float Cos(float f) { return (float)System.Math.Cos(f); }
@@ -19,22 +16,18 @@ namespace UnityEngine
         public static float Atan(float f) { return (float)System.Math.Atan(f); }
         public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
         public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
-        public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
         public static float Exp(float power) { return (float)System.Math.Exp(power); }
         public static float Abs(float f) { return System.Math.Abs(f); }
-        public static int Abs(int value) { return System.Math.Abs(value); }
 
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
 
-        // Round, Floor and Ceil go through System.Math; Round takes halves to the even number.
+        // Round and Floor go through System.Math; Round takes halves to the even number.
         public static float Round(float f) { return (float)System.Math.Round(f); }
         public static float Floor(float f) { return (float)System.Math.Floor(f); }
-        public static float Ceil(float f) { return (float)System.Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
-        public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
         public static int CeilToInt(float f) { return (int)System.Math.Ceiling(f); }
 
         // 1 for zero and above, −1 below.
@@ -77,17 +70,6 @@ namespace UnityEngine
             return from + (to - from) * Clamp01(t);
         }
 
-        // Lerps the short way round, for angles in degrees.
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360.0f);
-            if (delta > 180.0f)
-            {
-                delta -= 360.0f;
-            }
-            return a + delta * Clamp01(t);
-        }
-
         public static float InverseLerp(float from, float to, float value)
         {
             if (from == to)
@@ -106,11 +88,6 @@ namespace UnityEngine
             return current + Sign(target - current) * maxDelta;
         }
 
-        public static bool Approximately(float a, float b)
-        {
-            return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8.0f);
-        }
-
         // Wraps t into 0..length (Repeat(370, 360) is 10, Repeat(−10, 360) is 350).
         public static float Repeat(float t, float length)
         {
@@ -122,17 +99,6 @@ namespace UnityEngine
         {
             t = Repeat(t, length * 2.0f);
             return length - Abs(t - length);
-        }
-
-        // Shortest difference between two angles in degrees, in −180..180.
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360.0f);
-            if (delta > 180.0f)
-            {
-                delta -= 360.0f;
-            }
-            return delta;
         }
     }
 }

@@ -94,39 +94,6 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         }
 
-        // Spherical interpolation the short way round; t is clamped to 0..1.
-        public static Quaternion Slerp(Quaternion from, Quaternion to, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float dot = Dot(from, to);
-            if (dot < 0.0f)
-            {
-                to = new Quaternion(-to.x, -to.y, -to.z, -to.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995f)
-            {
-                return Lerp(from, to, t);
-            }
-            double theta = System.Math.Acos(dot);
-            double sinTheta = System.Math.Sin(theta);
-            float a = (float)(System.Math.Sin((1.0 - t) * theta) / sinTheta);
-            float b = (float)(System.Math.Sin(t * theta) / sinTheta);
-            return new Quaternion(from.x * a + to.x * b, from.y * a + to.y * b, from.z * a + to.z * b, from.w * a + to.w * b);
-        }
-
-        // Normalised linear interpolation the short way round; t is clamped to 0..1.
-        public static Quaternion Lerp(Quaternion from, Quaternion to, float t)
-        {
-            t = Mathf.Clamp01(t);
-            if (Dot(from, to) < 0.0f)
-            {
-                to = new Quaternion(-to.x, -to.y, -to.z, -to.w);
-            }
-            return Normalize(new Quaternion(from.x + (to.x - from.x) * t, from.y + (to.y - from.y) * t,
-                from.z + (to.z - from.z) * t, from.w + (to.w - from.w) * t));
-        }
-
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
             return new Quaternion(

@@ -45,12 +45,6 @@ namespace UnityEngine
             get { return (Next() & 0x7FFFFFu) / (float)0x7FFFFFu; }
         }
 
-        // min..max, both ends included.
-        public static float Range(float min, float max)
-        {
-            return min + (max - min) * value;
-        }
-
         // min..max−1: max is excluded (min when they are equal).
         public static int Range(int min, int max)
         {

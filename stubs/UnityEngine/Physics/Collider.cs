@@ -11,7 +11,6 @@ namespace UnityEngine
         public bool enabled
         {
             get { return m_Enabled; }
-            set { m_Enabled = value; }
         }
 
         // A trigger reports overlaps (OnTriggerEnter/Exit) and is still hit by rays.
@@ -64,15 +63,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        Vector3 m_Center = Vector3.zero;
         Vector3 m_Size = Vector3.one;
-
-        // Box centre in the object's local space.
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
 
         // Box size in the object's local space (scaled by the object's scale).
         public Vector3 size
@@ -148,7 +139,7 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 scale = t.lossyScale;
             Box box;
-            box.center = t.TransformPoint(m_Center);
+            box.center = t.TransformPoint(Vector3.zero);
             box.rotation = t.rotation;
             box.half = new Vector3(Math.Abs(m_Size.x * scale.x), Math.Abs(m_Size.y * scale.y), Math.Abs(m_Size.z * scale.z)) * 0.5f;
             return box;

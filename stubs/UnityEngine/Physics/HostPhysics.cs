@@ -46,7 +46,6 @@ namespace UnityEngine
         {
             s_Touching = new List<Pair>();
             Physics.gravity = Physics.defaultGravity;
-            LayerMask.names = LayerMask.NewNames();
         }
 
         // Enabled colliders of active objects, in creation order.
@@ -135,8 +134,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Send(pair.a, "OnCollisionEnter", new Collision { m_Collider = pair.b });
-                    Send(pair.b, "OnCollisionEnter", new Collision { m_Collider = pair.a });
+                    Send(pair.a, "OnCollisionEnter", new Collision());
+                    Send(pair.b, "OnCollisionEnter", new Collision());
                 }
             }
             foreach (Pair pair in previous)

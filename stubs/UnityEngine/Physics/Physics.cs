@@ -26,11 +26,6 @@ namespace UnityEngine
             return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-        }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
@@ -85,21 +80,18 @@ namespace UnityEngine
         public Vector3 point
         {
             get { return m_Point; }
-            set { m_Point = value; }
         }
 
         // The surface normal there, in world space.
         public Vector3 normal
         {
             get { return m_Normal; }
-            set { m_Normal = value; }
         }
 
         // From the ray's origin to the point.
         public float distance
         {
             get { return m_Distance; }
-            set { m_Distance = value; }
         }
 
         public Collider collider
@@ -110,11 +102,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return m_Collider != null ? m_Collider.transform : null; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return m_Collider != null ? m_Collider.attachedRigidbody : null; }
         }
     }
 }

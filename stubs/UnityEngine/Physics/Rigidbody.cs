@@ -10,16 +10,12 @@ namespace UnityEngine
         const float maxAngularVelocity = 7.0f;
 
         float m_Mass = 1.0f;
-        float m_Drag = 0.0f;
         float m_AngularDrag = 0.05f;
         Vector3 m_Velocity;
         Vector3 m_AngularVelocity;
-        bool m_UseGravity = true;
         bool m_IsKinematic;
         bool m_CenterOfMassSet;
         Vector3 m_CenterOfMass;
-        bool m_InertiaTensorSet;
-        Vector3 m_InertiaTensor;
         Vector3 m_Force;
         Vector3 m_Torque;
 
@@ -27,19 +23,6 @@ namespace UnityEngine
         {
             get { return m_Mass; }
             set { m_Mass = value; }
-        }
-
-        // Linear damping: the velocity loses drag × dt of itself each step.
-        public float drag
-        {
-            get { return m_Drag; }
-            set { m_Drag = value; }
-        }
-
-        public float angularDrag
-        {
-            get { return m_AngularDrag; }
-            set { m_AngularDrag = value; }
         }
 
         // World space, metres a second.
@@ -54,12 +37,6 @@ namespace UnityEngine
         {
             get { return m_AngularVelocity; }
             set { m_AngularVelocity = value; }
-        }
-
-        public bool useGravity
-        {
-            get { return m_UseGravity; }
-            set { m_UseGravity = value; }
         }
 
         // A kinematic body is moved only by its transform: forces and gravity do nothing.
@@ -92,43 +69,29 @@ namespace UnityEngine
             get { return position + rotation * centerOfMass; }
         }
 
-        // Diagonal inertia in the body's local axes, about the centre of mass; unless set, worked
-        // out from its boxes with the mass spread by volume.
+        // Diagonal inertia in the body's local axes, about the centre of mass; worked out from its
+        // boxes with the mass spread by volume.
         public Vector3 inertiaTensor
         {
             get
             {
-                if (m_InertiaTensorSet)
-                    return m_InertiaTensor;
                 Vector3 center, inertia;
                 MassFromBoxes(out center, out inertia);
                 return inertia;
-            }
-            set
-            {
-                m_InertiaTensor = value;
-                m_InertiaTensorSet = true;
             }
         }
 
         public Vector3 position
         {
             get { return transform.position; }
-            set { transform.position = value; }
         }
 
         public Quaternion rotation
         {
             get { return transform.rotation; }
-            set { transform.rotation = value; }
         }
 
         // Forces and torques add up until the next physics step, which applies and clears them.
-        public void AddForce(Vector3 force)
-        {
-            m_Force += force;
-        }
-
         public void AddTorque(Vector3 torque)
         {
             m_Torque += torque;
@@ -249,10 +212,8 @@ namespace UnityEngine
             Vector3 worldCom = position + bodyRotation * com;
 
             Vector3 acceleration = force / m_Mass;
-            if (m_UseGravity)
-                acceleration += Physics.gravity;
+            acceleration += Physics.gravity;
             m_Velocity += acceleration * dt;
-            m_Velocity *= Mathf.Clamp01(1.0f - m_Drag * dt);
 
             Vector3 localTorque = Quaternion.Inverse(bodyRotation) * torque;
             Vector3 localChange = Vector3.zero;

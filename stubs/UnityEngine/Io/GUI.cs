@@ -35,7 +35,6 @@ namespace UnityEngine
         static readonly List<Vector2> groups = new List<Vector2>();
         static string lastLabel = string.Empty;
         static string nextControlName;
-        static string focusedControl;
 
         static GUISkin currentSkin;
         static GUISkin defaultSkin;
@@ -87,7 +86,6 @@ namespace UnityEngine
             EndPass();
             lastPass = new List<GuiControl>();
             queued = new List<GuiAction>();
-            focusedControl = null;
             defaultSkin = null;
         }
 
@@ -320,7 +318,6 @@ namespace UnityEngine
 
         public static void FocusControl(string name)
         {
-            focusedControl = name;
         }
 
         #endregion

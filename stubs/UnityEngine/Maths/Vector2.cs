@@ -7,8 +7,6 @@ namespace UnityEngine
     [Serializable]
     public struct Vector2
     {
-        public const float kEpsilon = 1e-5f;
-
         public float x;
         public float y;
 
@@ -26,11 +24,6 @@ namespace UnityEngine
             get { return (float)System.Math.Sqrt(x * x + y * y); }
         }
 
-        public float sqrMagnitude
-        {
-            get { return x * x + y * y; }
-        }
-
         public static Vector2 operator +(Vector2 a, Vector2 b)
         {
             return new Vector2(a.x + b.x, a.y + b.y);
@@ -39,16 +32,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b)
         {
             return new Vector2(a.x - b.x, a.y - b.y);
-        }
-
-        public static bool operator ==(Vector2 lhs, Vector2 rhs)
-        {
-            return (lhs - rhs).sqrMagnitude < kEpsilon * kEpsilon;
-        }
-
-        public static bool operator !=(Vector2 lhs, Vector2 rhs)
-        {
-            return !(lhs == rhs);
         }
 
         public static implicit operator Vector2(Vector3 v)

@@ -16,7 +16,7 @@ namespace Player
             text.AppendLine("== level: " + Host.LevelName);
             foreach (var control in Host.GuiControls)
             {
-                text.AppendLine("  gui " + control.Kind + " \"" + (control.Text ?? control.Label) + "\"" +
+                text.AppendLine("  gui " + control.Kind + " \"" + (string.IsNullOrEmpty(control.Text) ? control.Label : control.Text) + "\"" +
                     (control.Value != null ? " = " + control.Value : "") + (control.Enabled ? "" : " (disabled)"));
             }
             foreach (GUIText2 label in Object.FindObjectsOfType(typeof(GUIText2)))

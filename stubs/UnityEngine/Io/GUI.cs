@@ -35,7 +35,6 @@ namespace UnityEngine
         static readonly List<Vector2> groups = new List<Vector2>();
         static string lastLabel = string.Empty;
         static string nextControlName;
-        static string focusedControl;
 
         static GUISkin currentSkin;
         static GUISkin defaultSkin;
@@ -87,7 +86,6 @@ namespace UnityEngine
             EndPass();
             lastPass = new List<GuiControl>();
             queued = new List<GuiAction>();
-            focusedControl = null;
             defaultSkin = null;
         }
 
@@ -252,11 +250,6 @@ namespace UnityEngine
             return Slider("VerticalSlider", position, value, topValue, bottomValue);
         }
 
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue, GUIStyle slider, GUIStyle thumb)
-        {
-            return Slider("VerticalSlider", position, value, topValue, bottomValue);
-        }
-
         // The value stays between the two ends, whichever is larger.
         static float Slider(string kind, Rect position, float value, float start, float end)
         {
@@ -325,7 +318,6 @@ namespace UnityEngine
 
         public static void FocusControl(string name)
         {
-            focusedControl = name;
         }
 
         #endregion

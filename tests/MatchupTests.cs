@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -112,10 +110,7 @@ public class MatchupTests
     [Fact]
     public void TwoPlayersRaceEachOtherToTheSameResultsAndOneWhoStaysWhenTheOtherLeavesWins()
     {
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int port = Play.FreePort();
         using (var a = new Device(port))
         using (var b = new Device(port))
         {

@@ -28,6 +28,16 @@ public class Play
                 if (field.Name == "instance" || field.Name == "current") field.SetValue(null, null);
     }
 
+    /// <summary>A loopback port that nothing listens on.</summary>
+    public static int FreePort()
+    {
+        var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        return port;
+    }
+
     public string Do(params string[] commands)
     {
         foreach (var command in commands) Screen = Game.Run(command);

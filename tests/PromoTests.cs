@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using ResponseObject = Impossible.Net.WebRequest.ResponseObject;
 using UnityEngine;
@@ -52,10 +50,7 @@ public class PromoTests
     [Fact]
     public void TheRewardsServerRefusesEachCodeWithItsMessageAndWhenStoppedTheErrorIsShown()
     {
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int port = Play.FreePort();
         var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { RedirectStandardOutput = true };
         start.ArgumentList.Add(typeof(RewardsServer.Program).Assembly.Location);
         start.ArgumentList.Add(port.ToString());

@@ -122,7 +122,9 @@ namespace Player
             }
             else
             {
+                // The mouse reaches the point a frame before it presses, as a real one does.
                 Host.SetMousePosition(point);
+                Host.Frame();
                 Host.PressMouseButton(0);
                 Host.Frame();
                 Host.ReleaseMouseButton(0);
@@ -138,7 +140,7 @@ namespace Player
             const int steps = 12;
             int finger = nextFinger++;
             if (IsPhone) Host.TouchDown(finger, start, 1);
-            else { Host.SetMousePosition(start); Host.PressMouseButton(0); }
+            else { Host.SetMousePosition(start); Host.Frame(); Host.PressMouseButton(0); }
             Host.Frame();
             for (int i = 1; i <= steps; i++)
             {

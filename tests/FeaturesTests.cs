@@ -82,8 +82,7 @@ public class FeaturesTests
         Assert.Contains("gui Texture \"background 2\"", screen);
 
         // The two vertical sliders share one value.
-        Host.Slide("", 7f);
-        Assert.Equal(2, play.Do("wait 0.1").Split('\n').Count(l => l.Contains("gui VerticalSlider \"\" = 7")));
+        Assert.Equal(2, play.Do("slide VerticalSlider 7").Split('\n').Count(l => l.Contains("gui VerticalSlider \"\" = 7")));
 
         Assert.False(iPhoneKeyboard.autorotateToPortrait || iPhoneKeyboard.autorotateToPortraitUpsideDown ||
             iPhoneKeyboard.autorotateToLandscapeLeft || iPhoneKeyboard.autorotateToLandscapeRight);

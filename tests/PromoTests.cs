@@ -42,8 +42,9 @@ public class PromoTests
     [Fact]
     public void ThePromosFirstItemOpensTheUnlockScreenAndItsSecondLeadsBackToTheMenu()
     {
-        Promo(true);
-        var screen = Promo(false).Do("swipe 1800", "tap 480 320", "wait 1");
+        var play = Promo(true);
+        Assert.Contains("== level: UI - Promo\n", play.Do("tap Back", "wait 1").Replace("\r", ""));
+        var screen = play.Do("swipe 1800", "tap 480 320", "wait 1");
         Assert.Contains("== level: UI\n", screen.Replace("\r", ""));
     }
 
@@ -67,6 +68,7 @@ public class PromoTests
             Assert.Contains("gui Label \"" + ErrorMessage + "\"", play.Do("click Unlock"));
             Assert.Contains("== level: UI - Promo Unlock", play.Do("wait 1"));
             Assert.Contains("\"promoUnlocked\":false", Profile(play));
+            Assert.Contains("== level: UI - Promo\n", play.Do("tap Back", "wait 1").Replace("\r", ""));
         }
         finally
         {

@@ -9,10 +9,10 @@ using Turn = MITETORDriftRace.Results.Lap.Turn;
 
 public class RaceTests
 {
-    /// <summary>A new player past the promo screen: practice, Long Beach, 370z, at the race's loading view.</summary>
-    static Play AtTheRace()
+    /// <summary>A new player past the promo screen: practice, Long Beach, 370z, at the race's loading view; one tap a pick.</summary>
+    static Play AtTheRace(string platform = "IPhonePlayer")
     {
-        var play = new Play();
+        var play = new Play(platform);
         play.Do("wait 1", "swipe 1800", "tap 480 320", "wait 1", "tap 480 320", "wait 1", "tap 480 320", "wait 1", "tap 480 320", "wait 1");
         var screen = play.Do("tap 480 320", "wait 0.1");
         Assert.Contains("== level: Drift Race", screen);
@@ -25,12 +25,14 @@ public class RaceTests
         get { return Objects.FindObject<MITETORGlobal>().uiFlow.CurrentNode.name; }
     }
 
-    [Fact]
-    public void APracticeRaceRunsItsTwoLapsToTheResultsWithScoresForBoth()
+    [Theory]
+    [InlineData("IPhonePlayer", "touch Throttle")]
+    [InlineData("OSXPlayer", "hold UpArrow")]
+    public void APracticeRaceRunsItsTwoLapsToTheResultsWithScoresForBoth(string platform, string throttle)
     {
-        var play = AtTheRace();
+        var play = AtTheRace(platform);
         // Lap 1: the start lights, both cars through both drift turns, then the lap result views.
-        var screen = play.Do("touch Throttle", "wait 20");
+        var screen = play.Do(throttle, "wait 20");
         Assert.Matches("text Speed Score: [1-9]", screen);
         Assert.Contains("text P1 Track: Long Beach", screen);
         Assert.Matches("text P1 Total: [1-9]", screen);

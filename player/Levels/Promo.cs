@@ -1,4 +1,6 @@
 // The host's part: the promo screen and the promo unlock screen.
+using System.Collections.Generic;
+using Impossible.UI;
 using UnityEngine;
 
 namespace Player
@@ -12,12 +14,21 @@ namespace Player
                 Carousel(Camera(0f), "Enter Promo Code", "Play Free");
                 new GameObject("Promo Scene").AddComponent<NOSUIPromoScene>();
             });
-            // The code field, the Unlock button and the message, drawn by the scene through the scaler's matrix.
+            // The code field, the Unlock button and the message, drawn by the scene through the scaler's matrix;
+            // a back button at the top left loads the promo screen again, leaving the flow where it is.
             Host.RegisterLevel("UI - Promo Unlock", () =>
             {
                 Camera(0f).gameObject.AddComponent<MITETORScreenScaler>();
                 var scene = new GameObject("Promo Unlock Scene").AddComponent<NOSUIPromoUnlockScene>();
                 scene.guiSkin = Host.CreateAsset<GUISkin>(skin => skin.customStyles = new[] { new GUIStyle { name = "ButtonBig" } });
+                new GameObject("UI Manager").AddComponent<Manager>();
+                var back = new GameObject("Back");
+                back.transform.position = new Vector3(-7f, 4.5f, 10f);
+                back.AddComponent<BoxCollider>();
+                back.AddComponent<ActionButton>().pairs = new List<ActionButton.Pair>
+                {
+                    new ActionButton.Pair { target = back, action = Host.CreateAsset<LoadLevelAction>(load => load.levelName = "UI - Promo") }
+                };
             });
         }
     }

@@ -129,13 +129,14 @@ namespace UnityEngine
             return c;
         }
 
-        // The action for this control, if one was handed out to it; consumed.
+        // The action for this control, if one was handed out to it; consumed. A slide may name the
+        // slider's kind instead.
         static GuiAction Take(string verb, GuiControl c)
         {
             if (!c.Enabled)
                 return null;
             foreach (GuiAction a in handedOut) {
-                if (a.Verb == verb && Matches(c, a.Label)) {
+                if (a.Verb == verb && (Matches(c, a.Label) || verb == "Slide" && c.Kind == a.Label)) {
                     handedOut.Remove(a);
                     return a;
                 }

@@ -171,10 +171,13 @@ namespace UnityEngine
             return true;
         }
 
-        // Sets the slider labelled label to value on the next pass (clamped to its range).
+        // Sets the slider labelled label to value on the next pass (clamped to its range); where no
+        // slider has that label, the first slider of the kind label names ("VerticalSlider").
         public static bool Slide(string label, float value)
         {
             GuiControl c = GUI.FindOnLastPass(label, "HorizontalSlider", "VerticalSlider");
+            if (c == null && (label == "HorizontalSlider" || label == "VerticalSlider"))
+                c = GUI.FindOnLastPass(null, label);
             if (c == null)
                 return false;
             GUI.Queue("Slide", label, value);

@@ -2,7 +2,9 @@
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Impossible;
 using Impossible.Graphics;
+using Impossible.Simulation.Vehicles;
 using Impossible.UI;
 using UnityEngine;
 
@@ -30,6 +32,20 @@ namespace Player
             foreach (GraphicBillboard billboard in Object.FindObjectsOfType(typeof(GraphicBillboard)))
             {
                 if (!InCarousel(billboard.transform)) text.AppendLine("  billboard " + billboard.renderer.sharedMaterial.mainTexture.name + " alpha " + billboard.Alpha.ToString("0.00", CultureInfo.InvariantCulture));
+            }
+            foreach (MITETORDriftTrack track in Object.FindObjectsOfType(typeof(MITETORDriftTrack)))
+            {
+                foreach (var light in track.startLights)
+                    if (light.sharedMaterial != null && light.sharedMaterial.mainTexture != null) text.AppendLine("  light " + light.name + ": " + light.sharedMaterial.mainTexture.name);
+            }
+            foreach (Vehicle car in Object.FindObjectsOfType(typeof(Vehicle)))
+            {
+                var body = car.GetComponentsInChildren<Renderer>().FirstOrDefault(r => r.CompareTag("Vehicle Body"));
+                var driver = car.GetComponent<Controller>();
+                text.AppendLine("  car " + car.name + (driver != null ? " (" + driver.GetType().Name + ")" : "") +
+                    " paint " + (body != null && body.sharedMaterial != null ? body.sharedMaterial.name : "none") +
+                    " at " + car.transform.position.x.ToString("0.0", CultureInfo.InvariantCulture) + ", " + car.transform.position.z.ToString("0.0", CultureInfo.InvariantCulture) +
+                    " speed " + Maths.MPSToMPH(car.rigidbody.velocity.magnitude).ToString("0", CultureInfo.InvariantCulture) + " mph gear " + car.drivetrain.Gear);
             }
             foreach (AudioSource source in Object.FindObjectsOfType(typeof(AudioSource)))
             {

@@ -122,8 +122,11 @@ public class MatchupTests
             }
             Assert.Contains("Matchup Status: Waiting for an opponent...", a.Screen);
             Meet(a, b);
-            // Each side's race ends once the opponent's car, moved by the other side, has crossed the finish twice.
-            Both(a, b, "wait 60");
+            // Each side sees the opponent's car move, moved by the other side; the race ends once it has crossed the finish twice.
+            Both(a, b, "wait 15");
+            foreach (var device in new[] { a, b })
+                Assert.Matches("\\(NetworkController\\) paint Forsberg at -?[0-9.]+, [1-9][0-9]+\\.", device.Screen);
+            Both(a, b, "wait 45");
             var status = Regex.Match(a.Screen, "Race Result Status: (Alice wins!|Bob wins!|Tie game!)").Value;
             Assert.True(status != "", a.Screen + a.Log);
             foreach (var device in new[] { a, b })

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Impossible.Engine;
 using Impossible.Game.Racing;
 using Impossible.Simulation.Vehicles;
@@ -25,14 +27,34 @@ public class RaceTests
         get { return Objects.FindObject<MITETORGlobal>().uiFlow.CurrentNode.name; }
     }
 
+    /// <summary>How far along the track show puts the car that the named controller drives.</summary>
+    static float CarZ(string screen, string driver)
+    {
+        var line = Regex.Match(screen, "car .*\\(" + driver + "\\) paint .* at -?[0-9.]+, (-?[0-9.]+) ");
+        Assert.True(line.Success, screen);
+        return float.Parse(line.Groups[1].Value, CultureInfo.InvariantCulture);
+    }
+
     [Theory]
-    [InlineData("IPhonePlayer", "touch Throttle")]
-    [InlineData("OSXPlayer", "hold UpArrow")]
-    public void APracticeRaceRunsItsTwoLapsToTheResultsWithScoresForBoth(string platform, string throttle)
+    [InlineData("IPhonePlayer", "touch Throttle", "MITETORDriftHandheldController")]
+    [InlineData("OSXPlayer", "hold UpArrow", "KeyboardController")]
+    public void APracticeRaceRunsItsTwoLapsToTheResultsWithScoresForBoth(string platform, string throttle, string human)
     {
         var play = AtTheRace(platform);
-        // Lap 1: the start lights, both cars through both drift turns, then the lap result views.
-        var screen = play.Do(throttle, "wait 20");
+        // Both cars on their start places, the human's in the paint picked; the lights go from off to red to green.
+        Assert.Contains("(" + human + ") paint Forsberg at -4.0, 0.0 speed 0", play.Screen);
+        Assert.Contains("(MITETORDriftAIController) paint", play.Screen);
+        Assert.Contains("light Start Light 1: Light Off", play.Screen);
+        Assert.Contains("light Start Light 1: Light Red", play.Do("wait 5"));
+        Assert.Contains("light Start Light 3: Light Off", play.Screen);
+        // The AI drives off along its pathway; the human's car waits for the throttle, then moves.
+        var screen = play.Do("wait 5");
+        Assert.Contains("light Start Light 3: Light Green", screen);
+        Assert.True(CarZ(screen, "MITETORDriftAIController") > 2f, screen);
+        Assert.True(CarZ(screen, human) < 1f, screen);
+        Assert.True(CarZ(play.Do(throttle, "wait 3"), human) > 10f, play.Screen);
+        // Lap 1: both cars through both drift turns, then the lap result views.
+        screen = play.Do("wait 8");
         Assert.Matches("text Speed Score: [1-9]", screen);
         Assert.Contains("text P1 Track: Long Beach", screen);
         Assert.Matches("text P1 Total: [1-9]", screen);

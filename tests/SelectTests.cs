@@ -89,6 +89,8 @@ public class SelectTests
         play.Do("tap 480 320", "wait 1", "tap 480 320", "wait 1");
         Assert.Equal("Race", GameObject.Find("Globals").GetComponent<MITETORGlobal>().uiFlow.CurrentNode.name);
         Assert.Equal(new[] { "370z", "Forsberg", "370z" }, new[] { human.vehicleName, human.vehiclePaintSchemeName, human.vehicleSoundSchemeName });
+        // The race paints the human's car with the pick.
+        Assert.Contains("(MITETORDriftHandheldController) paint Forsberg at -4.0, 0.0", play.Do("wait 0.1"));
     }
 
     [Theory]

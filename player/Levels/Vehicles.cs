@@ -1,5 +1,10 @@
 // The host's part: the prefab templates that races load from Resources: each vehicle of the vehicles
-// data (001_part/data/vehicles.json names one, "370z") and the drift anchor.
+// data (001_part/data/vehicles.json names one, "370z"), a plain material for each of its paint schemes
+// and the drift anchor.
+using System.Collections.Generic;
+using System.IO;
+using Impossible.Engine.Json;
+using Impossible.Game.Racing;
 using Impossible.Simulation.Vehicles;
 using Impossible.Simulation.Vehicles.Effects;
 using UnityEngine;
@@ -13,6 +18,13 @@ namespace Player
             Host.Build(() =>
             {
                 Host.RegisterTemplate("370z", Car370z());
+                // The race gives a car's body the paint its seat names: a blank placeholder texture each.
+                foreach (var info in JsonMapper.ToObject<List<VehicleInfo>>(File.ReadAllText(Path.Combine(dataFolder, "vehicles.json"))))
+                {
+                    var paint = new Material(Shader.Find("Diffuse")) { name = info.paintSchemeName };
+                    paint.mainTexture = new Texture2D(1, 1) { name = info.paintSchemeName };
+                    Host.RegisterTemplate(info.paintSchemeName, paint);
+                }
                 // What a drift ties the car to (MITETORDriftController): a joint whose drives start
                 // slack and are eased in; iTween moves it by its transform, so its body is kinematic.
                 var anchor = new GameObject("Drift Anchor");
@@ -29,6 +41,7 @@ namespace Player
             car.AddComponent<Rigidbody>().mass = 1500f;
             var body = CarPart(car.transform, "Body", new Vector3(0f, 0.95f, 0f)).gameObject;
             body.tag = "Vehicle Body";
+            body.AddComponent<MeshRenderer>();
             body.AddComponent<BoxCollider>().size = new Vector3(1.85f, 0.8f, 4.25f);
             var vehicle = car.AddComponent<Vehicle>();
             vehicle.tractionControl = true;

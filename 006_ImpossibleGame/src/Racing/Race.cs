@@ -159,7 +159,8 @@ namespace Impossible.Game.Racing
 		/// Makes the competitors in seat order. A local seat's vehicle is instantiated from the
 		/// template named by its settings on the seat's start place, and waits there with its
 		/// controller disabled; the player's is instantiated over the network in a networked race,
-		/// so that the opponent's race gets it as its network seat's vehicle.
+		/// so that the opponent's race gets it as its network seat's vehicle. Each vehicle gets the
+		/// paint its seat's settings name.
 		/// </summary>
 		private IEnumerator CreateCompetitors()
 		{
@@ -194,6 +195,7 @@ namespace Impossible.Game.Racing
 					vehicleObject = Instantiate(template, place.position, place.rotation) as GameObject;
 					SetupAICompetitorVehicleController((AICompetitorSettings) settings[index], vehicleObject);
 				}
+				PaintVehicle(settings[index], vehicleObject);
 				competitor.vehicle = vehicleObject.GetComponent<Vehicle>();
 				competitor.controller = vehicleObject.GetComponent<Controller>();
 				competitor.controller.enabled = false;
@@ -210,8 +212,25 @@ namespace Impossible.Game.Racing
 					{
 						yield return null;
 					}
+					PaintVehicle(settings[index], vehicle.gameObject);
 					competitors[index].vehicle = vehicle;
 					competitors[index].controller = vehicle.gameObject.AddComponent<NetworkController>();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The vehicle's body (its renderers tagged "Vehicle Body") gets the material from Resources
+		/// that is named by the settings' paint scheme. The sound scheme is only kept in the settings.
+		/// </summary>
+		private void PaintVehicle(CompetitorSettings competitorSettings, GameObject vehicleObject)
+		{
+			Material paint = Resources.Load(competitorSettings.vehiclePaintSchemeName) as Material;
+			foreach (Renderer part in vehicleObject.GetComponentsInChildren<Renderer>())
+			{
+				if (part.CompareTag("Vehicle Body"))
+				{
+					part.material = paint;
 				}
 			}
 		}

@@ -7,7 +7,6 @@ namespace Player
 {
     public class Game
     {
-        public const float FrameTime = 0.02f;
         readonly Options options;
         int nextFinger = 1;
         readonly System.Collections.Generic.Dictionary<string, int> heldTouches = new System.Collections.Generic.Dictionary<string, int>();

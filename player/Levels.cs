@@ -49,7 +49,7 @@ namespace Player
             sounds.transform.parent = globals.transform;
             sounds.AddComponent<Impossible.Audio.Sounds>();
             new GameObject("Start Scene").AddComponent<NOSUIStartScene>();
-            Camera(0f);
+            Camera();
         }
 
         /// <summary>A carousel in front of the camera, one item a label (a quad and its text), and the UI manager.</summary>
@@ -72,11 +72,9 @@ namespace Player
         }
 
         /// <summary>A camera at the origin looking along +z, as each UI level has.</summary>
-        public static Camera Camera(float depth)
+        public static Camera Camera()
         {
-            var camera = new GameObject("Main Camera").AddComponent<Camera>();
-            camera.depth = depth;
-            return camera;
+            return new GameObject("Main Camera").AddComponent<Camera>();
         }
     }
 }

@@ -15,7 +15,7 @@ public class CareerTests
         {
             save = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(save);
-            File.WriteAllText(Path.Combine(save, "profile-player.json"), "{\"promoUnlocked\":true}");
+            File.WriteAllText(Path.Combine(save, "profile-player.json"), "{\"promoUnlocked\":true,\"fileName\":\"profile-player.json\"}");
         }
         var play = new Play(save: save);
         Assert.Contains("== level: UI - Career Start", play.Do("wait 1", "tap 480 320", "wait 1", "swipe 2400", "tap 480 320", "wait 1"));

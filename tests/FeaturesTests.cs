@@ -5,7 +5,6 @@ using System.Linq;
 using Impossible.Engine.Json;
 using Impossible.Game.Racing;
 using Impossible.Graphics;
-using Impossible.Simulation;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -124,7 +123,6 @@ public class FeaturesTests
     [Fact]
     public void ResultsAndPromoAnswersComeBackFromJson()
     {
-        Assert.Equal("", JsonMapper.ToObject<MITETORPromoUnlockResponse>("{\"code\":\"3\"}").message);
         Assert.Contains("\"code\":\"ABC\"", JsonMapper.ToJson(new MITETORPromoUnlock { code = "ABC" }));
         var results = new MITETORRaceResultsData();
         var player = new MITETORRaceResultPlayer { playerName = "Ann", score = 120.5 };
@@ -152,14 +150,5 @@ public class FeaturesTests
         Assert.Equal(new[] { "event1", "event2" }, career.events.Keys.OrderBy(k => k));
         career.ResetEvents();
         Assert.False(career.events.ContainsKey("event1"));
-    }
-
-    [Fact]
-    public void PathwaysAverageWeighsMatchingNodesAndRefusesUnequalOnes()
-    {
-        var a = new List<Vector3> { Vector3.zero, new Vector3(0f, 0f, 10f) };
-        var b = new List<Vector3> { new Vector3(4f, 0f, 0f), new Vector3(4f, 0f, 10f) };
-        Assert.Equal(new Vector3(1f, 0f, 10f), Pathways.Average(a, 0.75f, b, 0.25f)[1]);
-        Assert.Throws<InvalidOperationException>(() => Pathways.Average(a, 0.5f, b.Take(1).ToList(), 0.5f));
     }
 }

@@ -16,7 +16,7 @@ public class SelectTests
         {
             save = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(save);
-            File.WriteAllText(Path.Combine(save, "profile-player.json"), "{\"promoUnlocked\":true}");
+            File.WriteAllText(Path.Combine(save, "profile-player.json"), "{\"promoUnlocked\":true,\"fileName\":\"profile-player.json\"}");
         }
         var play = new Play(save: save);
         if (!unlocked) play.Do("wait 1", "swipe 1800", "tap 480 320");

@@ -159,7 +159,7 @@ public class UiTests
         Carousel carousel = null;
         var play = In(() =>
         {
-            Levels.Carousel(Levels.Camera(0f), "One", "Two");
+            Levels.Carousel(Levels.Camera(), "One", "Two");
             carousel = (Carousel)Object.FindObjectOfType(typeof(Carousel));
             button = Quad<Button>("Button", new Vector3(0f, 0f, 10f));
         });
@@ -185,7 +185,7 @@ public class UiTests
         var play = In(() =>
         {
             spinner = new GameObject("Spinner");
-            Levels.Camera(0f);
+            Levels.Camera();
             new GameObject("UI Manager").AddComponent<Manager>();
             var spin = Host.CreateAsset<TweenAction>(t => t.tweens = new List<Tween> {
                 new Tween { type = Tween.Type.RotateTo, vector = new Vector3(0f, 90f, 0f), time = 0.1f } });

@@ -5,6 +5,5 @@
 public enum MITETORCareerStage {
 	STAGE_0,
 	STAGE_1,
-	STAGE_2,
 	FINAL
 }

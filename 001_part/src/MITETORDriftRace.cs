@@ -514,7 +514,7 @@ public class MITETORDriftRace : Race {
 			if(matchupGame != null) {
 				int idx = 0;
 				// On a networked client the local player's results are taken from index 1, and the
-				// server's from index 0. The same mapping is used in EpilogueSequence. A client's seat 0
+				// server's from index 0, as EpilogueSequence does by Network.isClient. A client's seat 0
 				// is the server's car, also after the server has left (this runs again then).
 				if(competitors[0].controller is Impossible.Simulation.Vehicles.NetworkController) {
 					if(competitorResults.Count > 1) idx = 1;

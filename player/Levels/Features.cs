@@ -12,7 +12,7 @@ namespace Player
         {
             Host.RegisterLevel("GUI Features", () =>
             {
-                var camera = Camera(0f);
+                var camera = Camera();
                 camera.gameObject.AddComponent<MITETORScreenScaler>();
                 new GameObject("Layout").AddComponent<GUILayout2>();
                 var skin = ScriptableObject.CreateInstance<GUISkin>();

@@ -10,14 +10,14 @@ namespace Player
         {
             Host.RegisterLevel("UI - Matchmaker Name", () =>
             {
-                Camera(0f).gameObject.AddComponent<MITETORScreenScaler>();
+                Camera().gameObject.AddComponent<MITETORScreenScaler>();
                 var scene = new GameObject("Matchmaker Name Scene").AddComponent<NOSUIMatchmakerNameScene>();
                 scene.guiSkin = ScriptableObject.CreateInstance<GUISkin>();
                 scene.guiSkin.customStyles = new[] { new GUIStyle { name = "ButtonBig" } };
             });
             Host.RegisterLevel("UI - Matchup", () =>
             {
-                Camera(0f);
+                Camera();
                 var match = new GameObject("Match").transform;
                 MatchupChild(match, "Matchup Status").AddComponent<GUIText2>();
                 foreach (var player in new[] { "Player1", "Player2" })

@@ -12,7 +12,7 @@ namespace Player
         {
             Host.RegisterLevel("UI", () =>
             {
-                Carousel(Camera(0f), "Race", "Options", "Records", "Help", "Coming Soon");
+                Carousel(Camera(), "Race", "Options", "Records", "Help", "Coming Soon");
                 new GameObject("Menu Scene").AddComponent<NOSUIMenuScene>();
             });
             Host.RegisterLevel("UI - Options", () =>
@@ -41,7 +41,7 @@ namespace Player
         static T SimpleScene<T>(string name) where T : NOSUIScene
         {
             var scene = new GameObject(name).AddComponent<T>();
-            Camera(0f);
+            Camera();
             new GameObject("UI Manager").AddComponent<Manager>();
             var back = new GameObject("Back");
             back.transform.position = new Vector3(-7f, 4.5f, 10f);

@@ -11,14 +11,14 @@ namespace Player
         {
             Host.RegisterLevel("UI - Promo", () =>
             {
-                Carousel(Camera(0f), "Enter Promo Code", "Play Free");
+                Carousel(Camera(), "Enter Promo Code", "Play Free");
                 new GameObject("Promo Scene").AddComponent<NOSUIPromoScene>();
             });
             // The code field, the Unlock button and the message, drawn by the scene through the scaler's matrix;
             // a back button at the top left loads the promo screen again, leaving the flow where it is.
             Host.RegisterLevel("UI - Promo Unlock", () =>
             {
-                Camera(0f).gameObject.AddComponent<MITETORScreenScaler>();
+                Camera().gameObject.AddComponent<MITETORScreenScaler>();
                 var scene = new GameObject("Promo Unlock Scene").AddComponent<NOSUIPromoUnlockScene>();
                 scene.guiSkin = Host.CreateAsset<GUISkin>(skin => skin.customStyles = new[] { new GUIStyle { name = "ButtonBig" } });
                 new GameObject("UI Manager").AddComponent<Manager>();

@@ -51,11 +51,11 @@ namespace Player
             race.clipScoreDistMax = 4;
             race.startLightsEnabled = true;
             race.startBeeps = new[] { new AudioClip { name = "Beep" }, new AudioClip { name = "Beep" }, new AudioClip { name = "Go" } };
-            race.camera = Camera(0f);
+            race.camera = Camera();
             race.camera.gameObject.AddComponent<SmoothFollowController>();
 
             // The HUD and the pedals are seen by a camera of their own.
-            var overlay = Camera(1f);
+            var overlay = Camera();
             overlay.name = "HUD Camera";
             overlay.orthographic = true;
             overlay.transform.position = Overlay + new Vector3(0f, 0f, -10f);

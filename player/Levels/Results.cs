@@ -16,7 +16,7 @@ namespace Player
             // The scene fills the views from the Race Result Container the race left, on Awake.
             Host.RegisterLevel("UI - Race Results", () =>
             {
-                Camera(0f);
+                Camera();
                 new GameObject("UI Manager").AddComponent<Manager>();
                 var results = new GameObject("Results");
                 Child(results, "Race Result Status").AddComponent<GUIText2>();

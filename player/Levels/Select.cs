@@ -21,7 +21,7 @@ namespace Player
         /// <summary>A select screen: the camera, the carousel, the scene with its previewer and carousel art, and a back button.</summary>
         static T Select<T>(int sections, params string[] labels) where T : NOSUISelectScene
         {
-            var camera = Camera(0f);
+            var camera = Camera();
             // GraphicBillboard finds its camera by this name.
             camera.name = "Camera";
             Carousel(camera, labels).sections = sections;

@@ -2,14 +2,11 @@
 using System;
 
 /// <summary>
-/// The native social plug-in's calls. Signing in only notes that the sign-in would be shown and
-/// counts the player as signed in; a post is printed, one line per post.
+/// The native social plug-in's calls. Nobody is ever signed in: signing in only notes that the
+/// sign-in would be shown; a post is printed, one line per post.
 /// </summary>
 public static class SocialPlugin
 {
-
-	private static bool facebookSignedIn;
-	private static bool twitterSignedIn;
 
 	public static void Init()
 	{
@@ -17,13 +14,12 @@ public static class SocialPlugin
 
 	public static bool IsFacebookSignedIn()
 	{
-		return facebookSignedIn;
+		return false;
 	}
 
 	public static void FacebookSignIn()
 	{
 		Console.Out.WriteLine("[facebook] sign-in shown");
-		facebookSignedIn = true;
 	}
 
 	public static void FacebookPost(string title, string linkUrl, string linkName, string imageUrl, string body)
@@ -33,13 +29,12 @@ public static class SocialPlugin
 
 	public static bool IsTwitterSignedIn()
 	{
-		return twitterSignedIn;
+		return false;
 	}
 
 	public static void TwitterSignIn()
 	{
 		Console.Out.WriteLine("[twitter] sign-in shown");
-		twitterSignedIn = true;
 	}
 
 	public static void TwitterPost(string message)

@@ -29,9 +29,7 @@ public class iTween : MonoBehaviour
 	private bool running;
 
 	private string onUpdate;
-	private GameObject onUpdateTarget;
 	private string onComplete;
-	private GameObject onCompleteTarget;
 
 	// Move
 	private Vector3[] nodes;
@@ -86,7 +84,7 @@ public class iTween : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Moves along "path" (Vector3[] or Transform[], world positions) through a smooth curve, or
+	/// Moves along "path" (Vector3[], world positions) through a smooth curve, or
 	/// straight to "position". "speed" (units a second) sets the time from the path's length;
 	/// "orienttopath" turns the object along the path; "movetopath" (on unless false) first
 	/// joins the path from where the object is.
@@ -97,7 +95,7 @@ public class iTween : MonoBehaviour
 		Vector3 position = target.transform.position;
 		if (args.Contains("path"))
 		{
-			Vector3[] path = PathPositions(args["path"]);
+			Vector3[] path = (Vector3[]) ((Vector3[]) args["path"]).Clone();
 			if (GetBool(args, "movetopath", true) && path[0] != position)
 			{
 				tween.nodes = new Vector3[path.Length + 1];
@@ -208,9 +206,7 @@ public class iTween : MonoBehaviour
 		tween.totalTime = GetFloat(args, "time", 1.0f);
 		tween.easeType = GetEaseType(args);
 		tween.onUpdate = args["onupdate"] as string;
-		tween.onUpdateTarget = (args["onupdatetarget"] as GameObject) ?? target;
 		tween.onComplete = args["oncomplete"] as string;
-		tween.onCompleteTarget = (args["oncompletetarget"] as GameObject) ?? target;
 		return tween;
 	}
 
@@ -239,14 +235,14 @@ public class iTween : MonoBehaviour
 		Step(Ease(easeType, percentage));
 		if (onUpdate != null)
 		{
-			onUpdateTarget.SendMessage(onUpdate, null, SendMessageOptions.DontRequireReceiver);
+			SendMessage(onUpdate, null, SendMessageOptions.DontRequireReceiver);
 		}
 		if (percentage >= 1.0f)
 		{
 			Stop();
 			if (onComplete != null)
 			{
-				onCompleteTarget.SendMessage(onComplete, null, SendMessageOptions.DontRequireReceiver);
+				SendMessage(onComplete, null, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}
@@ -392,21 +388,6 @@ public class iTween : MonoBehaviour
 			previous = point;
 		}
 		return length;
-	}
-
-	private static Vector3[] PathPositions(object path)
-	{
-		Transform[] transforms = path as Transform[];
-		if (transforms == null)
-		{
-			return (Vector3[]) ((Vector3[]) path).Clone();
-		}
-		Vector3[] positions = new Vector3[transforms.Length];
-		for (int i = 0; i < transforms.Length; i++)
-		{
-			positions[i] = transforms[i].position;
-		}
-		return positions;
 	}
 
 	private static float GetFloat(Hashtable args, string key, float fallback)

@@ -45,8 +45,3 @@ namespace Impossible.Net
 
 	}
 }
-
-// The game names Impossible.Social only in a using; its calls go through SocialNetworks above.
-namespace Impossible.Social
-{
-}

@@ -15,7 +15,6 @@ namespace Impossible.Net
 
 		public enum RequestType
 		{
-			GET,
 			POST
 		}
 
@@ -37,34 +36,21 @@ namespace Impossible.Net
 		}
 
 		/// <summary>
-		/// POST sends the form fields as the request's body, GET adds them to the address.
+		/// POST sends the form fields as the request's body.
 		/// </summary>
 		public void Request(RequestType type, string url, Dictionary<string, string> form, Action<ResponseObject> callback)
 		{
-			StartCoroutine(Send(type, url, form, callback));
+			StartCoroutine(Send(url, form, callback));
 		}
 
-		private IEnumerator Send(RequestType type, string url, Dictionary<string, string> form, Action<ResponseObject> callback)
+		private IEnumerator Send(string url, Dictionary<string, string> form, Action<ResponseObject> callback)
 		{
-			WWW www;
-			if (type == RequestType.POST)
+			WWWForm fields = new WWWForm();
+			foreach (KeyValuePair<string, string> field in form)
 			{
-				WWWForm fields = new WWWForm();
-				foreach (KeyValuePair<string, string> field in form)
-				{
-					fields.AddField(field.Key, field.Value);
-				}
-				www = new WWW(url, fields);
+				fields.AddField(field.Key, field.Value);
 			}
-			else
-			{
-				List<string> query = new List<string>();
-				foreach (KeyValuePair<string, string> field in form)
-				{
-					query.Add(Uri.EscapeDataString(field.Key) + "=" + Uri.EscapeDataString(field.Value));
-				}
-				www = new WWW(query.Count == 0 ? url : url + "?" + string.Join("&", query.ToArray()));
-			}
+			WWW www = new WWW(url, fields);
 			yield return www;
 
 			ResponseObject response = new ResponseObject();

@@ -278,7 +278,6 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float depth;
         public int cullingMask = -1;
 
         public Rect pixelRect {

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// A peer of the session: the server is player 0, each client gets the next number when it
-    /// joins; -1 is no player (not connected). Prints as its number, as the engine's does.
+    /// joins; -1 is no player (not connected).
     /// </summary>
     public struct NetworkPlayer
     {
@@ -24,21 +24,6 @@ namespace UnityEngine
         public static bool operator !=(NetworkPlayer a, NetworkPlayer b)
         {
             return a.index != b.index;
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is NetworkPlayer && ((NetworkPlayer)other).index == index;
-        }
-
-        public override int GetHashCode()
-        {
-            return index;
-        }
-
-        public override string ToString()
-        {
-            return index.ToString();
         }
     }
 
@@ -59,19 +44,9 @@ namespace UnityEngine
             this.ownerIndex = ownerIndex;
         }
 
-        public static NetworkViewID unassigned
-        {
-            get { return new NetworkViewID(); }
-        }
-
         public bool isMine
         {
             get { return key != null && ownerIndex == Network.player.index; }
-        }
-
-        public NetworkPlayer owner
-        {
-            get { return new NetworkPlayer(ownerIndex); }
         }
 
         public static bool operator ==(NetworkViewID a, NetworkViewID b)
@@ -84,30 +59,18 @@ namespace UnityEngine
             return a.key != b.key;
         }
 
-        public override bool Equals(object other)
-        {
-            return other is NetworkViewID && ((NetworkViewID)other).key == key;
-        }
-
-        public override int GetHashCode()
-        {
-            return key == null ? 0 : key.GetHashCode();
-        }
-
         public override string ToString()
         {
             return key == null ? "ViewID unassigned" : "ViewID " + key;
         }
     }
 
-    /// <summary>Who an RPC reaches. The buffered kinds are also kept by the server for players who join later.</summary>
+    /// <summary>Who an RPC reaches.</summary>
     public enum RPCMode
     {
         Server = 0,
         Others = 1,
-        OthersBuffered = 5,
-        All = 2,
-        AllBuffered = 6
+        All = 2
     }
 
     /// <summary>Marks a method that NetworkView.RPC may call.</summary>
@@ -139,20 +102,14 @@ namespace UnityEngine
         Disconnected = 19
     }
 
-    /// <summary>Handed to an RPC method whose last parameter takes it: who sent the call and to which view.</summary>
+    /// <summary>Handed to an RPC method whose last parameter takes it: who sent the call.</summary>
     public struct NetworkMessageInfo
     {
         internal NetworkPlayer m_Sender;
-        internal NetworkView m_View;
 
         public NetworkPlayer sender
         {
             get { return m_Sender; }
-        }
-
-        public NetworkView networkView
-        {
-            get { return m_View; }
         }
     }
 }

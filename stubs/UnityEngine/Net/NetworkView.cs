@@ -30,11 +30,6 @@ namespace UnityEngine
             get { return viewID.isMine; }
         }
 
-        public NetworkPlayer owner
-        {
-            get { return viewID.owner; }
-        }
-
         public void RPC(string name, RPCMode mode, params object[] args)
         {
             Network.SendRPC(this, name, mode, args);

@@ -31,7 +31,6 @@ namespace UnityEngine
         };
         static readonly List<WWW> pending = new List<WWW>();
 
-        readonly string m_Url;
         Task<Result> m_Request;
         Result m_Result;
 
@@ -42,7 +41,6 @@ namespace UnityEngine
         /// <summary>With a form the request is an http POST of its fields.</summary>
         public WWW(string url, WWWForm form)
         {
-            m_Url = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase)) {
                 m_Request = Send(url, form);
                 pending.Add(this);
@@ -53,11 +51,6 @@ namespace UnityEngine
             } else {
                 m_Result = new Result { error = "Unsupported URL: " + url };
             }
-        }
-
-        public string url
-        {
-            get { return m_Url; }
         }
 
         public bool isDone

@@ -42,15 +42,18 @@ namespace Player
         {
             var scene = new GameObject(name).AddComponent<T>();
             Camera();
+            Back(scene.gameObject, ScriptableObject.CreateInstance<NOSUIRetreatAction>());
+            return scene;
+        }
+
+        /// <summary>The UI manager, and a back button at the top left that runs the action on the target.</summary>
+        static void Back(GameObject target, Action action)
+        {
             new GameObject("UI Manager").AddComponent<Manager>();
             var back = new GameObject("Back");
             back.transform.position = new Vector3(-7f, 4.5f, 10f);
             back.AddComponent<BoxCollider>();
-            back.AddComponent<ActionButton>().pairs = new List<ActionButton.Pair>
-            {
-                new ActionButton.Pair { target = scene.gameObject, action = ScriptableObject.CreateInstance<NOSUIRetreatAction>() }
-            };
-            return scene;
+            back.AddComponent<ActionButton>().pairs = new List<ActionButton.Pair> { new ActionButton.Pair { target = target, action = action } };
         }
 
         static GUIText2 Label(string name)

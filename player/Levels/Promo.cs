@@ -1,5 +1,4 @@
 // The host's part: the promo screen and the promo unlock screen.
-using System.Collections.Generic;
 using Impossible.UI;
 using UnityEngine;
 
@@ -21,14 +20,7 @@ namespace Player
                 Camera().gameObject.AddComponent<MITETORScreenScaler>();
                 var scene = new GameObject("Promo Unlock Scene").AddComponent<NOSUIPromoUnlockScene>();
                 scene.guiSkin = Host.CreateAsset<GUISkin>(skin => skin.customStyles = new[] { new GUIStyle { name = "ButtonBig" } });
-                new GameObject("UI Manager").AddComponent<Manager>();
-                var back = new GameObject("Back");
-                back.transform.position = new Vector3(-7f, 4.5f, 10f);
-                back.AddComponent<BoxCollider>();
-                back.AddComponent<ActionButton>().pairs = new List<ActionButton.Pair>
-                {
-                    new ActionButton.Pair { target = back, action = Host.CreateAsset<LoadLevelAction>(load => load.levelName = "UI - Promo") }
-                };
+                Back(scene.gameObject, Host.CreateAsset<LoadLevelAction>(load => load.levelName = "UI - Promo"));
             });
         }
     }

@@ -66,6 +66,9 @@ public class VehicleTests
         var car = Car<KeyboardController>(Vector3.zero);
         var body = car.rigidbody;
 
+        // Left Shift only overrides traction control while the throttle is held.
+        play.Do("hold LeftShift", "wait 1", "release LeftShift");
+        Assert.True(body.velocity.magnitude < 0.1f, "speed " + body.velocity.magnitude);
         play.Do("hold UpArrow", "wait 5");
         Assert.True(body.velocity.magnitude > 15f, "speed " + body.velocity.magnitude);
         Assert.True(car.drivetrain.Gear >= 2, "gear " + car.drivetrain.Gear);
@@ -107,6 +110,23 @@ public class VehicleTests
         play.Do("touch Throttle", "wait 1");
         Assert.Equal(-1, car.drivetrain.Gear);
         Assert.True(Vector3.Dot(body.velocity, car.transform.forward) < -2f);
+    }
+
+    [Fact]
+    public void SteeringAcrossStraightAheadTurnsTheCarTheOtherWayWithoutAJerkBack()
+    {
+        var play = Ground();
+        var car = Car<HandheldController>(Vector3.zero);
+        play.Do("touch Throttle", "wait 1.5", "untouch Throttle", "tilt -0.1", "wait 0.2", "tilt 0.1");
+        // From the step that reaches straight ahead (0) on, the yaw only swings to the right.
+        float yaw = float.MinValue;
+        for (int i = 0; i < 6; i++)
+        {
+            play.Do("wait 0.02");
+            if (car.frontWheelSet.wheelRight.SteeringAngle > 180f) continue;
+            Assert.True(car.rigidbody.angularVelocity.y >= yaw, "yaw " + car.rigidbody.angularVelocity.y + " after " + yaw);
+            yaw = car.rigidbody.angularVelocity.y;
+        }
     }
 
     [Fact]

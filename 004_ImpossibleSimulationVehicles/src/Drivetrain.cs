@@ -25,7 +25,10 @@ namespace Impossible.Simulation.Vehicles
 
 		public void Initialize()
 		{
-			gearRatios.keys[1].value = 0.0f;
+			// keys is a copy, so the neutral key is set on it and the copy set back.
+			Keyframe[] keys = gearRatios.keys;
+			keys[1].value = 0.0f;
+			gearRatios.keys = keys;
 			// Top gear is the last key's time rounded up; a last key at 5.0 gives five forward
 			// gears.
 			maxGear = Mathf.CeilToInt(gearRatios.keys[gearRatios.length - 1].time);
@@ -175,7 +178,7 @@ namespace Impossible.Simulation.Vehicles
 				engine.Throttle *= throttleCoefficient;
 
 				// Upshift at 50–100% of MaxRPM and downshift at 25–65%, rising with throttle.
-				if (engine.RPM >= engine.MaxRPM * (0.5f + 0.5f * throttle))
+				if (engine.RPM >= engine.MaxRPM * (0.5f + 0.5f * throttle) && gear < maxGear)
 				{
 					ShiftUp();
 				}

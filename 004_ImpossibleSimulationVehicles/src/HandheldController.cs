@@ -45,8 +45,6 @@ public override void Update() {
 	tilt.Update();
 
 	float tiltValue = this.tilt.Value;
-	// The squared tilt is never negative. Any negative steering therefore takes the return rate.
-	tiltValue *= tiltValue;
 	if (steering < tiltValue && steering < 0 || steering > tiltValue && steering > 0)
 		steering = Mathf.MoveTowards(steering, this.tilt.Value, steeringReturnSmooth);
 	else

@@ -106,13 +106,13 @@ protected void UpdateThrottleBrake(bool throttleInput, bool brakeInput, bool han
 		General.Utils.Swap(ref throttleInput, ref brakeInput);
 	}
 
-	if (tractionControlOverride) {
+	if (throttleInput && tractionControlOverride) {
 		controlledThrottle += Time.deltaTime / throttleTime;
 		throttle += Time.deltaTime / throttleTime;
 	} else if (throttleInput) {
 		if (vehicle.drivetrain.SlipRatio < 0.1f) {
 			controlledThrottle += Time.deltaTime / throttleTime;
-		} else if (!vehicle.tractionControl || steering > 0.6f) {
+		} else if (!vehicle.tractionControl || Mathf.Abs(steering) > 0.6f) {
 			controlledThrottle += Time.deltaTime / throttleTimeTraction;
 		} else {
 			controlledThrottle -= Time.deltaTime / throttleReleaseTime;

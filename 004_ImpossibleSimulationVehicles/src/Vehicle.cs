@@ -69,7 +69,7 @@ namespace Impossible.Simulation.Vehicles
 
 				foreach (Wheel wheel in frontWheelSet)
 				{
-					slipVelocity += wheel.SlipVelocity / rearWheelSet.Count;
+					slipVelocity += wheel.SlipVelocity / frontWheelSet.Count;
 				}
 
 				foreach (Wheel wheel in rearWheelSet)

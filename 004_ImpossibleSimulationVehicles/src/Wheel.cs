@@ -386,8 +386,9 @@ namespace Impossible.Simulation.Vehicles
 			
 			Vector3 totalForce = Vector3.zero;
 			
-			// Steering is swept from last step's angle to the current one across the substeps.
-			float steeringAngleSpan = SteeringAngle - lastSteeringAngle;
+			// Steering is swept from last step's angle to the current one across the substeps, the
+			// short way round, as both read 0–360.
+			float steeringAngleSpan = Mathf.Repeat(SteeringAngle - lastSteeringAngle + 180.0f, 360.0f) - 180.0f;
 			
 			for (int i = 0; i < segments; i++)
 			{

@@ -179,6 +179,32 @@ public class UiTests
     }
 
     [Fact]
+    public void EachFingerPressesTheControlUnderItAndAControlsWorldPointIsWhereTheRayMeetsIt()
+    {
+        Button left = null, right = null;
+        Camera camera = null;
+        var play = In(() =>
+        {
+            camera = Levels.Camera();
+            new GameObject("UI Manager").AddComponent<Manager>();
+            left = Quad<Button>("Left", new Vector3(-3f, 0f, 10f));
+            right = Quad<Button>("Right", new Vector3(3f, 0f, 10f));
+        });
+        int lefts = 0, rights = 0;
+        left.Click += sender => lefts++;
+        right.Click += sender => rights++;
+        play.Do("touch Left", "tap Right", "untouch Left", "wait 0.1");
+        Assert.Equal(1, rights);
+
+        var manager = (Manager)Object.FindObjectOfType(typeof(Manager));
+        Vector3 point;
+        Assert.True(manager.ScreenToWorldPoint(right, camera.WorldToScreenPoint(new Vector3(3f, 0f, 10f)), out point));
+        // The ray to the quad's centre meets its front face at z 9.95.
+        Assert.Equal(9.95f, point.z, 3);
+        Assert.Equal(3f * 9.95f / 10f, point.x, 3);
+    }
+
+    [Fact]
     public void AnActionButtonRunsEachPairsActionOnItsTarget()
     {
         GameObject spinner = null;

@@ -26,8 +26,9 @@ namespace Impossible.UI {
 
             MeshFilter filter = GetComponent<MeshFilter>();
             if (filter != null) {
-                // The old filter is destroyed and a new one added so the mesh is rebuilt from the
-                // texture.
+                // The old filter and the quad it holds are destroyed and a new one added so the
+                // mesh is rebuilt from the texture.
+                DestroyImmediate(filter.sharedMesh);
                 DestroyImmediate(filter);
             }
 

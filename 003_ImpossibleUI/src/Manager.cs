@@ -42,9 +42,7 @@ namespace Impossible.UI {
         {
             foreach (Touch touch in UnityEngine.Input.touches) {
                 
-                // The hit test uses the mouse position rather than touch.position, so every finger
-                // is routed by the same point.
-                IList<Gesture> gestures = FindActiveGestures(touch.fingerId, UnityEngine.Input.mousePosition);                
+                IList<Gesture> gestures = FindActiveGestures(touch.fingerId, touch.position);                
                 bool removeTargetedGestures = false;
                 
                 // run through that targeted gestures and update
@@ -98,21 +96,19 @@ namespace Impossible.UI {
                
                     // convert the mouse states to press phases, we only support a single tap at a time
                     if (UnityEngine.Input.GetMouseButtonDown(i)) {
-                        // Presses report the position from the previous frame, since
-                        // lastMousePosition is only updated after the loop.
-                        gesture.HandlePress(new Press(PressPhase.Began, fingerId, 1, lastMousePosition));
+                        gesture.HandlePress(new Press(PressPhase.Began, fingerId, 1, UnityEngine.Input.mousePosition));
                     }
                     else if (UnityEngine.Input.GetMouseButtonUp(i)) {
                         removeTargetedGestures = true; 
-                        gesture.HandlePress(new Press(PressPhase.Ended, fingerId, 1, lastMousePosition));
+                        gesture.HandlePress(new Press(PressPhase.Ended, fingerId, 1, UnityEngine.Input.mousePosition));
                     }
                     // mouse is down but not moving
                     else if (lastMousePosition == UnityEngine.Input.mousePosition) {
-                        gesture.HandlePress(new Press(PressPhase.Stationary, fingerId, 1, lastMousePosition));
+                        gesture.HandlePress(new Press(PressPhase.Stationary, fingerId, 1, UnityEngine.Input.mousePosition));
                     }
                     // mouse is down and moving
                     else {
-                        gesture.HandlePress(new Press(PressPhase.Moved, fingerId, 1, lastMousePosition));
+                        gesture.HandlePress(new Press(PressPhase.Moved, fingerId, 1, UnityEngine.Input.mousePosition));
                     } 
 
                     // failed?
@@ -226,10 +222,12 @@ namespace Impossible.UI {
             // iterate over every camera in scene and find all intersecting controls
             foreach (Camera camera in cameras) {
                 RaycastHit[] hits = Physics.RaycastAll(camera.ScreenPointToRay(position));
+                // RaycastAll returns hits in no set order, so they are put nearest first.
+                System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
                 foreach (RaycastHit hit in hits) {
                     Control control = hit.transform.GetComponent<Control>();
                     // Contains keeps each control once, in hit order of the first camera that
-                    // reached it; RaycastAll returns hits in no set order.
+                    // reached it.
                     if (control != null && !controls.Contains(control)) {
                         controls.Add(control);
                     }
@@ -273,9 +271,7 @@ namespace Impossible.UI {
             foreach (Camera camera in cameras) {
                 RaycastHit hitInfo;
                 if (control.collider.Raycast(camera.ScreenPointToRay(position), out hitInfo, float.PositiveInfinity)) {
-                    // Uses the screen position as given, so its z is zero and the result is a
-                    // point at the camera's near position, not at the hit point.
-                    worldPos = camera.ScreenToWorldPoint(position);
+                    worldPos = hitInfo.point;
                     return true;
                 }
             }

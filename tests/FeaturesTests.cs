@@ -38,14 +38,24 @@ public class FeaturesTests
     }
 
     [Fact]
-    public void UncompressingKeepsTheFilesAlreadyInTheSaveFolder()
+    public void UncompressingKeepsTheFilesAlreadyInTheSaveFolderAndWritesNoneThatCantBeRead()
     {
         var save = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(save);
         File.WriteAllText(Path.Combine(save, "tracks.json"), "[]");
-        new Play("Android", save).Do("wait 1");
+        // The shipped data, with a manifest that also names a file the package lacks.
+        var data = save + "-data";
+        foreach (var file in Directory.GetFiles(Data(""), "*", SearchOption.AllDirectories))
+        {
+            var copy = Path.Combine(data, Path.GetRelativePath(Data(""), file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        File.WriteAllText(Path.Combine(data, "manifest.json"), "[\"missing.json\", \"tracks.json\", \"vehicles.json\"]");
+        new Play("Android", save, o => o.Data = data).Do("wait 1");
         Assert.Equal("[]", File.ReadAllText(Path.Combine(save, "tracks.json")));
         Assert.True(File.Exists(Path.Combine(save, "vehicles.json")));
+        Assert.False(File.Exists(Path.Combine(save, "missing.json")));
     }
 
     [Theory]

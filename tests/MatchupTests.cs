@@ -36,6 +36,19 @@ public class MatchupTests
         Assert.Contains("\"username\":\"Alice\"", File.ReadAllText(Path.Combine(play.Save, "profile-player.json")));
     }
 
+    [Fact]
+    public void WithNoPlayerStateTheMatchupScreenStillWaitsForAnOpponent()
+    {
+        var play = new Play(save: UnlockedSave());
+        play.Do(ToMatchmakerName);
+        play.Do("type Alice", "click Play!", "wait 1");
+        // The local player's view is left out of the screen's list without a state.
+        Impossible.Engine.Objects.FindObject<MITETORGlobal>().state = null;
+        var log = FeaturesTests.Capture(() => play.Do("tap 480 320", "wait 1"));
+        Assert.Contains("Matchup Status: Waiting for an opponent...", play.Screen);
+        Assert.DoesNotContain("[exception]", log);
+    }
+
     /// <summary>A player process of its own (a second device), driven through its standard input.</summary>
     sealed class Device : IDisposable
     {
@@ -205,6 +218,7 @@ public class MatchupTests
         var view = new GameObject("Result View").AddComponent<MITETORRaceResultView>();
         view.playerNameLabel = view.gameObject.AddComponent<GUIText2>();
         view.trackNameLabel = view.speedLabel = view.angleLabel = view.styleLabel = view.totalLabel = new GameObject("Scores").AddComponent<GUIText2>();
+        view.clippingRoundInfos = new MITETORRaceResultView.ClippingRoundInfo[0];
         return view;
     }
 

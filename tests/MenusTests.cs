@@ -35,6 +35,11 @@ public class MenusTests
         var screen = first.Do("wait 1");
         Assert.Contains("== level: UI - Promo", screen);
         Assert.Contains("sound Sounds volume 1", screen);
+        // The start level loaded again keeps the one global that came first.
+        var global = Object.FindObjectOfType(typeof(MITETORGlobal));
+        Host.LoadLevelNow("UI - Start");
+        Assert.Contains("== level: UI - Promo", first.Do("wait 1"));
+        Assert.Equal(new[] { global }, Object.FindObjectsOfType(typeof(MITETORGlobal)));
 
         var second = new Play(save: first.Save);
         Assert.Equal(1, SavedProfile(second).loginCount);

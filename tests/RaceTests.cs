@@ -87,6 +87,18 @@ public class RaceTests
         Assert.Equal("Race Results", FlowNode);
     }
 
+    [Fact]
+    public void AMatchLeftByTheOpponentEndsTheLapThenTheRace()
+    {
+        var play = AtTheRace();
+        play.Do("wait 10", "touch Throttle", "wait 2");
+        // What the global does when the matchup has lost its opponent.
+        Objects.FindObject<MITETORDriftRace>().OnDisconnectedMatch();
+        Assert.False(Objects.FindObject<MITETORDriftHandheldController>().enabled);
+        play.Do("wait 1");
+        Assert.Equal("Race Results", FlowNode);
+    }
+
     static Turn NewTurn(float style, float speed, float angle, params float[] clips)
     {
         var turn = new Turn(clips.Length, 4, 10);

@@ -66,6 +66,9 @@ public class StateTests
         Assert.Equal(5, state.profile.loginCount);
         Assert.True(File.Exists(Path.Combine(save, "career-ann.json")));
         Assert.False(File.Exists(Path.Combine(save, "profile-player.json")));
+        state.ChangeUser("bo");
+        Assert.True(File.Exists(Path.Combine(save, "profile-bo.json")));
+        Assert.True(File.Exists(Path.Combine(save, "career-bo.json")));
     }
 
     [Fact]
@@ -180,6 +183,9 @@ public class StateTests
         career.currentEvent.requiredWin = false;
         career.SetEventEndStats(0, 70, "Cy");
         Assert.True(career.GetEventByCode("medium-0").completed);
+        // A reset career forgets the event it had picked, and that event's results.
+        career.Reset();
+        Assert.Equal(0, career.GetCurrentEvent().tries);
     }
 
     [Fact]

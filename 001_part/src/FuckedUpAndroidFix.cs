@@ -30,9 +30,9 @@ public static class FuckedUpAndroidFix {
 			loader = CreateLoader(fileName);
 			yield return loader;
 			
-			// Every listed file is downloaded, but only files that do not exist yet are written.
-			// An existing copy is never overwritten.
-			if (VirtualFile.Resolve(fileName) == null) {
+			// Every listed file is downloaded, but only files that were read and do not exist yet
+			// are written. An existing copy is never overwritten.
+			if (loader.error == null && VirtualFile.Resolve(fileName) == null) {
 				Debug.Log("### copying file: " + fileName);
 				FileStream file = VirtualFile.Create(fileName);
 				var fileData = loader.bytes;

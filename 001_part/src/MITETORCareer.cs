@@ -121,6 +121,7 @@ public class MITETORCareer : Career
         events = new Dictionary<string, MITETORCareerEvent>();
 
         currentEventCode = string.Empty;
+        currentEvent = null;
         currentDifficulty = MITETORCareerDifficulty.EASY;
 
         LoadEvents();

@@ -891,8 +891,7 @@ public class MITETORDriftRace : Race {
 	}
 
 	public void OnDisconnectedMatch() {
-		// FinishLap is an iterator, and calling it without StartCoroutine runs none of its body.
-		FinishLap();
+		StartCoroutine(FinishLap());
 		PostRace();
 	}
 

@@ -11,7 +11,7 @@ using Impossible.Engine.Json;
 public class MITETORGlobal : MonoBehaviour {
 public RaceSettings raceSettings;
 public Flow uiFlow;
-public MITETORGlobal Instance;
+public static MITETORGlobal Instance;
 public MITETORState state;
 public MITETORGameState gameState;
 public Sounds sounds;

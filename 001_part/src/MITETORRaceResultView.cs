@@ -98,6 +98,8 @@ public class MITETORRaceResultView : MonoBehaviour {
 	// Assigns the player result data to the GUI
 	public void LoadFromPlayerResultData(MITETORRaceResultPlayer playerData)
 	{
+		Reset();
+		
 		playerNameLabel.text =  string.Format("{0:0}", playerData.playerName);
 		trackNameLabel.text = string.Format("{0:0}", playerData.trackName);
 		
@@ -138,10 +140,12 @@ public class MITETORRaceResultView : MonoBehaviour {
 	// Assigns the players' result data to the GUI
 	public void LoadFromAttributeData(MITETORRaceResultsData resultsData)
 	{
-		// i restarts at 0 for each player, and the labels are shared, so the last player in the
-		// list is what stays shown.
+		// i restarts at 0 for each player, and the labels are shared and reset for each player, so
+		// the last player in the list is what stays shown.
 		foreach(MITETORRaceResultPlayer player in resultsData.players)
 		{
+			Reset();
+			
 			playerNameLabel.text =  string.Format("{0:0}", player.playerName);
 			trackNameLabel.text = string.Format("{0:0}", player.trackName);
 			

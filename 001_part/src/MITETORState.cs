@@ -159,7 +159,7 @@ using Impossible.Debug;
 			profile.ChangeUser(username);
 			SaveProfile();
 			//career
-			career.ChangeUser(config.lastLoggedOnUser);
+			career.ChangeUser(username);
 			SaveCareer();
 		}
 }

@@ -122,8 +122,8 @@ using Impossible.Game.Racing;
 		}
 
 		public void SetPlayerMatchView(int playerIndex, bool visible) {
-			// Assumes the list holds playerIndex+1 entries; a shorter list throws.
-			if (matchupProfileViews!=null && matchupProfileViews[playerIndex] != null){
+			// A view missing from the list is skipped.
+			if (matchupProfileViews!=null && playerIndex < matchupProfileViews.Count && matchupProfileViews[playerIndex] != null){
 				matchupProfileViews[playerIndex].gameObject.SetActiveRecursively(visible);
 			}
 		}

@@ -17,7 +17,8 @@ public class NOSUIRecordsScene : NOSUIScene
     public override void Awake()
     {
         base.Awake();
-        LoadData();
+        // Without the globals the start level is reloading, and there is nothing to show.
+        if (glob != null) LoadData();
     }
     #endregion Monobehaviour Methods
 

@@ -187,7 +187,7 @@ public class NOSUIScene : Scene {
         }
 		
 		// RaceSettings are always persistent
-		DontDestroyOnLoad(raceSettings);
+		if (raceSettings != null) DontDestroyOnLoad(raceSettings);
     }
     #endregion
 

@@ -181,17 +181,16 @@ public class UiTests
     [Fact]
     public void EachFingerPressesTheControlUnderItAndAControlsWorldPointIsWhereTheRayMeetsIt()
     {
-        Button left = null, right = null;
+        Button right = null;
         Camera camera = null;
         var play = In(() =>
         {
             camera = Levels.Camera();
             new GameObject("UI Manager").AddComponent<Manager>();
-            left = Quad<Button>("Left", new Vector3(-3f, 0f, 10f));
+            Quad<Button>("Left", new Vector3(-3f, 0f, 10f));
             right = Quad<Button>("Right", new Vector3(3f, 0f, 10f));
         });
-        int lefts = 0, rights = 0;
-        left.Click += sender => lefts++;
+        int rights = 0;
         right.Click += sender => rights++;
         play.Do("touch Left", "tap Right", "untouch Left", "wait 0.1");
         Assert.Equal(1, rights);

@@ -103,11 +103,11 @@ public virtual void UpdateSteering(bool immediate) {
 		return;
 	}
 
-	Vector3 ACKFPosition = vehicle.frontWheelSet.CenterPosition;
+	Vector3 frontPosition = vehicle.frontWheelSet.CenterPosition;
 	Vector3 target;
 	Pathway.Node node = pathway[targetPathwayNodeIndex];
 	// The direction is measured from the front wheel centre, not from the vehicle origin.
-	target = (node.position - ACKFPosition).normalized;
+	target = (node.position - frontPosition).normalized;
 
 	steeringAngle = Vector3.Angle(transform.forward, target);
 	// Errors of 2 degrees or less keep the current steering unless immediate. Half the angle over

@@ -36,7 +36,7 @@ namespace Impossible.Simulation.Vehicles
 
 			force *= 0.001f;
 			// Radians to degrees.
-			slipAngle *= 57.295776f;
+			slipAngle *= Mathf.Rad2Deg;
 
 			// equation is in km without normalization of both force and slip ratio
 			// to scale the equation we're moving coefficient by 1000 or 100 so we can use our SI internal units

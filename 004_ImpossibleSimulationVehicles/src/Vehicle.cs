@@ -155,8 +155,7 @@ namespace Impossible.Simulation.Vehicles
 				frontWheelSet.Reset();
 			}
 
-			if
-			(rearWheelSet != null)
+			if (rearWheelSet != null)
 			{
 				rearWheelSet.Reset();
 			}

@@ -226,7 +226,7 @@ namespace Impossible.Simulation.Vehicles
 				get
 				{
 					// Current is meaningful only after MoveNext has returned true.
-					if (index >= 2)
+					if (index >= wheelSet.Count)
 					{
 						throw new InvalidOperationException();
 					}
@@ -238,7 +238,7 @@ namespace Impossible.Simulation.Vehicles
 			{
 				get
 				{
-					if (index >= 2)
+					if (index >= wheelSet.Count)
 					{
 						throw new InvalidOperationException();
 					}
@@ -253,7 +253,7 @@ namespace Impossible.Simulation.Vehicles
 
 			public bool MoveNext()
 			{
-				if (++index < 2)
+				if (++index < wheelSet.Count)
 				{
 					return true;
 				}

@@ -165,13 +165,12 @@ namespace Impossible.UI {
         public float DeviationFromItem(int itemIndex) {
             // Uses one whole section as the falloff, so adjacent items read 0 and the centred one
             // reads 1.
-            return DeviationFromItem(itemIndex, 360.0f / sections);
+            return DeviationFromItem(itemIndex, SectionAngle);
         }                        
 
         float DeviationFromItem(int itemIndex, float angle)
         {
-            float sectionAngle = 360.0f / sections;
-            float itemAngle = itemIndex * sectionAngle;
+            float itemAngle = itemIndex * SectionAngle;
             float angleWithRot = itemAngle + transform.localEulerAngles.y;
             // Wraps the angle into -180 to 180 so an item just left of centre gives a small
             // negative angle instead of nearly 360.
@@ -268,7 +267,7 @@ namespace Impossible.UI {
                 RenameChildren();   
             }
             
-            float separationAngle = 360.0f / sections;
+            float separationAngle = SectionAngle;
             for (int i = 0; i < transform.childCount; i++) {
                 
                 Transform childElement = transform.GetChild(i);
@@ -299,9 +298,9 @@ namespace Impossible.UI {
                 }
                 
                 // fade and scale both the regular and highlight graphical elements
-                Transform graphicTransofrm = childElement.FindChild("Graphic");
-                if (graphicTransofrm != null) {
-                    ApplyFadeScale(graphicTransofrm, 
+                Transform graphicTransform = childElement.FindChild("Graphic");
+                if (graphicTransform != null) {
+                    ApplyFadeScale(graphicTransform, 
                                    i,
                                    separationAngle, 
                                    opacityHalfAngle,
@@ -347,7 +346,7 @@ namespace Impossible.UI {
             float opacityDeviation = DeviationFromItem(childIdx, opacityHalfAngle);       
 
             // we can't set colour values when not playing in editor, not sure why
-            if ((Application.isEditor && !Application.isPlaying)) {
+            if (Application.isEditor && !Application.isPlaying) {
                 return;
             }
                         

@@ -32,7 +32,7 @@ namespace Impossible.UI {
                 DestroyImmediate(filter);
             }
 
-            filter = gameObject.AddComponent<MeshFilter>();
+            gameObject.AddComponent<MeshFilter>();
             if (GetComponent<MeshRenderer>() == null) {
                 gameObject.AddComponent<MeshRenderer>();
             }

@@ -7,9 +7,9 @@ namespace Impossible.General
 		public static void Swap(ref bool a, ref bool b)
 		{
 			// The temporary keeps a's first value, since a is overwritten before b receives it.
-			bool c = a;
+			bool temp = a;
 			a = b;
-			b = c;
+			b = temp;
 		}
 	}
 }

@@ -200,7 +200,7 @@ public class MITETORCareer : Career
     public int GetEventIndexByDifficulty(MITETORCareerDifficulty difficulty)
     {
         List<MITETORCareerEvent> eventsByDifficulty = this.GetEventsByDifficulty(difficulty);
-        int num = 0;
+        int index = 0;
 
         if (currentEvent == null)
             currentEvent = GetCurrentEvent();
@@ -209,15 +209,15 @@ public class MITETORCareer : Career
         {
             if (careerEvent.code == currentEvent.code)
             {
-                return num;
+                return index;
             }
-            num++;
+            index++;
         }
-        if (num >= eventsByDifficulty.Count)
+        if (index >= eventsByDifficulty.Count)
         {
-            num = eventsByDifficulty.Count - 1;
+            index = eventsByDifficulty.Count - 1;
         }
-        return num;
+        return index;
     }
 
     public void SetEventByCode(MITETORCareerEvent careerEvent)
@@ -291,9 +291,9 @@ public class MITETORCareer : Career
         {
             return true;
         }
-        foreach (MITETORCareerEvent careerEvent2 in eventsByDifficulty)
+        foreach (MITETORCareerEvent otherEvent in eventsByDifficulty)
         {
-            if (careerEvent2.stage == (careerEvent.stage - 1) && careerEvent2.completed)
+            if (otherEvent.stage == (careerEvent.stage - 1) && otherEvent.completed)
             {
                 return true;
             }
@@ -402,13 +402,13 @@ public class MITETORCareer : Career
     /// </summary>
     public void SetCareerValue(string code, object value)
     {
-        DataAttribute attFile = new DataAttribute();
-        attFile.attributeValue = value;
-        attFile.code = code;
-        attFile.displayName = code;
-        attFile.type = "string";
-        attFile.objectType = "career";
-        SetAttribute(attFile);
+        DataAttribute attribute = new DataAttribute();
+        attribute.attributeValue = value;
+        attribute.code = code;
+        attribute.displayName = code;
+        attribute.type = "string";
+        attribute.objectType = "career";
+        SetAttribute(attribute);
     }
 
     public string GetCareerValue(string code)

@@ -787,7 +787,7 @@ public class MITETORDriftRace : Race {
 		if(startLightsEnabled) {
 			AudioSource source = hud.GetComponent<AudioSource>();
 			yield return new WaitForSeconds(2.0f);
-			Renderer[] lights = (dtrack).startLights;
+			Renderer[] lights = dtrack.startLights;
 			Texture[] onTextures = dtrack.startLightOnTextures;
 			lights[0].material.SetTexture("_MainTex", onTextures[0]);
 			source.PlayOneShot(startBeeps[0]);

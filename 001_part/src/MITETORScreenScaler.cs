@@ -43,19 +43,19 @@ using Impossible.Audio;
 			float screenAspect=(float)Screen.width/Screen.height;
 
 			Rect newRect=new Rect();
-			float temp;
+			float viewportSize;
 			// Wider screen: full height, width trimmed and centred. Example on 1136x640: width
 			// 960/1136 ≈ 0.845, x ≈ 0.077.
 			if (screenAspect>originalAspect) {
-				temp=Screen.height*originalAspect;
+				viewportSize=Screen.height*originalAspect;
 				newRect.height = 1;
-				newRect.width = temp / Screen.width;
+				newRect.width = viewportSize / Screen.width;
 				newRect.y = 0;
 				newRect.x = (1 - newRect.width) / 2;
 			} else {
-				temp=Screen.width/originalAspect;
+				viewportSize=Screen.width/originalAspect;
 				newRect.width = 1;
-				newRect.height = temp / Screen.height;
+				newRect.height = viewportSize / Screen.height;
 				newRect.x = 0;
 				newRect.y = (1 - newRect.height) / 2;
 			}

@@ -92,20 +92,20 @@ public class NOSUICareerEventSelectScene : NOSUISelectScene {
 		MITETORCareerEvent careerEvent = MITETORCareers.Current.GetCurrentEvent();
 		environmentLabel.text = careerEvent.environmentName;
 		nameLabel.text = careerEvent.name;
-		string CompleteStatusText;
+		string completeStatusText;
 		
 		// Order matters: locked stage outranks passed, passed outranks a failed try; no tries
 		// keeps "Not started".
-		CompleteStatusText = "Not started";
+		completeStatusText = "Not started";
 		if (!MITETORCareers.Current.CheckIfCanPlayStage(careerDifficulty, careerEvent.stage)){
-			CompleteStatusText = "QUALIFY NEEDED";
+			completeStatusText = "QUALIFY NEEDED";
 		}else if (MITETORCareers.Current.CheckIfEventCompletedRequired(careerEvent.code)) {
-			CompleteStatusText = "Passed (" + careerEvent.playerScore + ") points";
-			Impossible.Debug.Logs.Info("Career Event Scene completed required:" + CompleteStatusText);
+			completeStatusText = "Passed (" + careerEvent.playerScore + ") points";
+			Impossible.Debug.Logs.Info("Career Event Scene completed required:" + completeStatusText);
 		}else if (careerEvent.tries > 0) {
-			CompleteStatusText = "Failed, try again";
+			completeStatusText = "Failed, try again";
 		}
-		completeStatusLabel.text = CompleteStatusText;
+		completeStatusLabel.text = completeStatusText;
 		
 	}
 
@@ -174,9 +174,9 @@ public class NOSUICareerEventSelectScene : NOSUISelectScene {
 			yield return titleLoadReq.Wait();
 			yield return previewLoadReq.Wait();
 			
-			Transform billboardTransform=GraphicBillboards.Create((Texture)titleLoadReq.Texture,carouselShader,carouselGraphicScale).transform;
+			Transform billboardTransform=GraphicBillboards.Create(titleLoadReq.Texture,carouselShader,carouselGraphicScale).transform;
 			
-			AddSelection(billboardTransform,GraphicBillboards.Create((Texture)previewLoadReq.Texture,carouselShader,carouselGraphicScale));	
+			AddSelection(billboardTransform,GraphicBillboards.Create(previewLoadReq.Texture,carouselShader,carouselGraphicScale));	
 		}
 	}
 	

@@ -166,9 +166,9 @@ using Impossible.Game.Racing;
 					// On a client the competitor slots are swapped so slot 0 is the network
 					// player.
 					if (Network.isClient) {
-						HumanCompetitorSettings oppr = raceSettings.GetHumanCompetitorSettings();
+						HumanCompetitorSettings humanSettings = raceSettings.GetHumanCompetitorSettings();
 						raceSettings.competitorSettings[0]=raceSettings.GetNetworkCompetitorSettings();
-						raceSettings.competitorSettings[1]=oppr;
+						raceSettings.competitorSettings[1]=humanSettings;
 					}
 
 					// The network competitor gets the same vehicle, paint and sound as the human

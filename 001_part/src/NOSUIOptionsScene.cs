@@ -89,36 +89,36 @@ using Impossible.Game;
 			// Panel fills the original size minus 50 on each side: 860x540 at 960x640.
 			int parentWidth = (int)(originalSize.x-(mLeft*2));
 			int parentHeight = (int)(originalSize.y-(mTop*2));
-			int lastX = 25;
+			int lastY = 25;
 			
 			UnityEngine.GUI.BeginGroup(new UnityEngine.Rect(mLeft,mTop,parentWidth,parentHeight));
 			
 			// Rows are 80 apart: music at 105, effects at 185, toggles at 265.
-			lastX = lastX + 80;
+			lastY = lastY + 80;
 			
 	//		do music and effect sliders
 			
-	        musicSliderValue = BlackishGUI.HorizontalSliderWithLabel(new UnityEngine.Rect(0,lastX,parentWidth,40),(float)(originalSize.y/2.5), (float)musicSliderValue, 0f, 1f, "Music Volume", guiSkin.GetStyle("horizontalslider"),guiSkin.GetStyle("horizontalsliderthumb"),guiSkin.GetStyle("SliderLabel"),1f);
+	        musicSliderValue = BlackishGUI.HorizontalSliderWithLabel(new UnityEngine.Rect(0,lastY,parentWidth,40),(float)(originalSize.y/2.5), (float)musicSliderValue, 0f, 1f, "Music Volume", guiSkin.GetStyle("horizontalslider"),guiSkin.GetStyle("horizontalsliderthumb"),guiSkin.GetStyle("SliderLabel"),1f);
 	
-	        lastX = lastX + 80;
+	        lastY = lastY + 80;
 		
-	        effectsSliderValue = BlackishGUI.HorizontalSliderWithLabel(new UnityEngine.Rect(0,lastX,parentWidth,40),(float)(originalSize.y/2.5), (float)effectsSliderValue, 0f, 1f, "Effects Volume", guiSkin.GetStyle("horizontalslider"),guiSkin.GetStyle("horizontalsliderthumb"),guiSkin.GetStyle("SliderLabel"),1f);
+	        effectsSliderValue = BlackishGUI.HorizontalSliderWithLabel(new UnityEngine.Rect(0,lastY,parentWidth,40),(float)(originalSize.y/2.5), (float)effectsSliderValue, 0f, 1f, "Effects Volume", guiSkin.GetStyle("horizontalslider"),guiSkin.GetStyle("horizontalsliderthumb"),guiSkin.GetStyle("SliderLabel"),1f);
 	
 			//handedness toggles
-	        lastX = lastX + 80;
+	        lastY = lastY + 80;
 			
 			float toggleX = (originalSize.x/3f);
-			int toggleWidth = 60;
+			int labelHeight = 60;
 			
-			UnityEngine.Rect toggleRect = new UnityEngine.Rect(toggleX,lastX+5,(originalSize.x/2f - toggleX),40);
+			UnityEngine.Rect toggleRect = new UnityEngine.Rect(toggleX,lastY+5,(originalSize.x/2f - toggleX),40);
 
-			UnityEngine.GUI.Label(new UnityEngine.Rect(0,lastX,toggleX,toggleWidth),"Use Left-Handed Controls",guiSkin.GetStyle("SliderLabel"));
+			UnityEngine.GUI.Label(new UnityEngine.Rect(0,lastY,toggleX,labelHeight),"Use Left-Handed Controls",guiSkin.GetStyle("SliderLabel"));
 			// Left toggle shows the inverse; both toggles write the same flag, so they act as a
 			// pair.
 			useRightHandedControls = !UnityEngine.GUI.Toggle(toggleRect,!useRightHandedControls, string.Empty, guiSkin.GetStyle("Toggle"));
 
-			toggleRect = new UnityEngine.Rect(originalSize.x/2f + toggleX,lastX+5,(originalSize.x/2f - toggleX),40);
-			UnityEngine.GUI.Label(new UnityEngine.Rect(originalSize.x/2f,lastX,toggleX,toggleWidth),"Use Right-Handed Controls",guiSkin.GetStyle("SliderLabel"));
+			toggleRect = new UnityEngine.Rect(originalSize.x/2f + toggleX,lastY+5,(originalSize.x/2f - toggleX),40);
+			UnityEngine.GUI.Label(new UnityEngine.Rect(originalSize.x/2f,lastY,toggleX,labelHeight),"Use Right-Handed Controls",guiSkin.GetStyle("SliderLabel"));
 			useRightHandedControls = UnityEngine.GUI.Toggle(toggleRect,useRightHandedControls, string.Empty, guiSkin.GetStyle("Toggle"));
 	
 			UnityEngine.GUI.EndGroup();

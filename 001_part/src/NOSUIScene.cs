@@ -206,10 +206,10 @@ public class NOSUIScene : Scene {
     }
     public MatchupContainer GetMatchupContainer()
     {
-        MatchupContainer temp = Objects.FindObject<MatchupContainer>();
-        if (temp != null)
+        MatchupContainer container = Objects.FindObject<MatchupContainer>();
+        if (container != null)
         {
-            return temp;
+            return container;
         }
         else
         {

@@ -30,7 +30,7 @@ public class NOSUIStartScene : NOSUIScene
 		// later scenes read them.
 		if(Application.platform == RuntimePlatform.Android)
 		{
-			// [3.0] Normally, it's a bad idea to gate any game progress on this method being run.
+			// Normally, it's a bad idea to gate any game progress on this method being run.
 			// However, Android OS relies on it for odb files to even exist in the app.
 			yield return StartCoroutine(FuckedUpAndroidFix.UncompressDataFiles());
 		}

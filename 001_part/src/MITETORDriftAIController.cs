@@ -1,6 +1,5 @@
 using Impossible;
 using Impossible.Simulation.Vehicles;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class MITETORDriftAIController : AIController
@@ -29,7 +28,7 @@ public class MITETORDriftAIController : AIController
 			{
 				target = DriftingTarget.NoAngle;
 			}
-			this.SetSteeeringForTarget(target);
+			this.SetSteeringForTarget(target);
 		}
 		else
 		{
@@ -37,28 +36,28 @@ public class MITETORDriftAIController : AIController
 		}
 	}
 
-	private void SetSteeeringForTarget(DriftingTarget target)
+	private void SetSteeringForTarget(DriftingTarget target)
 	{
 		this.driftTarget = target;
-		float num = 0f;
+		float targetAngle = 0f;
 		switch (target)
 		{
             case DriftingTarget.MaximumAngle:
-                num = this.driftController.maxInsideAngle / 2f;
+                targetAngle = this.driftController.maxInsideAngle / 2f;
                 break;
 
             case DriftingTarget.CurrentAngle:
-                num = this.driftController.DriftAngle;
+                targetAngle = this.driftController.DriftAngle;
                 break;
 
             case DriftingTarget.NoAngle:
-                num = 0f;
+                targetAngle = 0f;
                 break;
 		}
 		// Steering is the angle error as a fraction of maxInsideAngle. With max 85, a target of
 		// 42.5 and a current angle of 20, this gives 22.5/85 ≈ 0.26. The value is mirrored for
 		// left turns and clamped to the unit range.
-		base.steering = (num - this.driftController.DriftAngle) / this.driftController.maxInsideAngle;
+		base.steering = (targetAngle - this.driftController.DriftAngle) / this.driftController.maxInsideAngle;
 		base.steering *= (this.driftController.AttachedTurn.direction == MITETORDriftTurn.Direction.Left) ? -1f : 1f;
 		base.steering = Maths.MirrorUnitClamp(base.steering);
 		base.vehicle.Steering = base.steering;

@@ -4,7 +4,6 @@ using Impossible.Simulation;
 using Impossible.Simulation.Vehicles;
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -94,7 +93,7 @@ public class MITETORDriftController : MonoBehaviour
         get
         {
             // Returns +1 when the car heads to the anchor's right and -1 to its left.
-            return Mathf.Sign(((Vector3)this.anchor.transform.InverseTransformDirection(base.transform.forward)).x);
+            return Mathf.Sign(this.anchor.transform.InverseTransformDirection(base.transform.forward).x);
         }
     }
     
@@ -106,12 +105,12 @@ public class MITETORDriftController : MonoBehaviour
             {
                 return 0f;
             }
-            iTween component = this.anchor.GetComponent<iTween>();
-            if (component == null)
+            iTween tween = this.anchor.GetComponent<iTween>();
+            if (tween == null)
             {
                 return 0f;
             }
-            return component.Percentage;
+            return tween.Percentage;
         }
     }
 
@@ -128,26 +127,26 @@ public class MITETORDriftController : MonoBehaviour
 		this.angularVelocity = this.masterController.SteeringInput * this.angularAcceleration;
 		this.angle += this.angularVelocity * Time.deltaTime;
 		this.angle = Mathf.Min(this.angle, 170f);
-		ConfigurableJoint component = this.anchor.GetComponent<ConfigurableJoint>();
-		JointDrive xDrive = component.xDrive;
+		ConfigurableJoint joint = this.anchor.GetComponent<ConfigurableJoint>();
+		JointDrive xDrive = joint.xDrive;
 		// Joint drives ease toward their configured values by at most forceSmooth per frame, so
 		// stiffness ramps in rather than snapping.
 		xDrive.positionSpring = Mathf.MoveTowards(xDrive.positionSpring, this.positionDriveSpring, this.forceSmooth);
 		xDrive.positionDamper = Mathf.MoveTowards(xDrive.positionDamper, this.positionDriveDamper, this.forceSmooth);
-		JointDrive zDrive = component.zDrive;
+		JointDrive zDrive = joint.zDrive;
 		zDrive.positionSpring = Mathf.MoveTowards(zDrive.positionSpring, this.positionDriveSpring, this.forceSmooth);
 		zDrive.positionDamper = Mathf.MoveTowards(zDrive.positionDamper, this.positionDriveDamper, this.forceSmooth);
-		JointDrive angularYZDrive = component.angularYZDrive;
+		JointDrive angularYZDrive = joint.angularYZDrive;
 		angularYZDrive.positionSpring = Mathf.MoveTowards(angularYZDrive.positionSpring, this.rotationDriveSpring, this.forceSmooth);
 		angularYZDrive.positionDamper = Mathf.MoveTowards(angularYZDrive.positionDamper, this.rotationDriveDamper, this.forceSmooth);
-		component.xDrive = xDrive;
-		component.zDrive = zDrive;
-		component.angularYZDrive = angularYZDrive;
-		component.targetRotation = Quaternion.Euler(0f, this.angle, 0f);
-		float num3 = (this.turn.direction == MITETORDriftTurn.Direction.Left) ? -1f : 1f;
+		joint.xDrive = xDrive;
+		joint.zDrive = zDrive;
+		joint.angularYZDrive = angularYZDrive;
+		joint.targetRotation = Quaternion.Euler(0f, this.angle, 0f);
+		float turnDirection = (this.turn.direction == MITETORDriftTurn.Direction.Left) ? -1f : 1f;
 		// Drifting against the turn direction fails past maxOutsideAngle (25). Drifting with it
 		// fails only past maxInsideAngle (85).
-		if ((num3 != driftDirection) && (driftAngle > this.maxOutsideAngle))
+		if ((turnDirection != driftDirection) && (driftAngle > this.maxOutsideAngle))
 		{
 			this.FireDriftFail("angle");
 		}
@@ -157,31 +156,31 @@ public class MITETORDriftController : MonoBehaviour
 		}
 		else
 		{
-			float num4 = Maths.MPSToMPH(base.rigidbody.velocity.magnitude);
-			if ((num4 > this.turn.maximumSpeed) || (num4 < this.turn.minimumSpeed))
+			float speed = Maths.MPSToMPH(base.rigidbody.velocity.magnitude);
+			if ((speed > this.turn.maximumSpeed) || (speed < this.turn.minimumSpeed))
 			{
 				this.FireDriftFail("speed");
 			}
 			else
 			{
-				iTween component2 = this.anchor.GetComponent<iTween>();
+				iTween tween = this.anchor.GetComponent<iTween>();
 				// Completion is at 98% of the tween, not 100%, so it fires before iTween finishes
 				// and removes its component.
-				if (component2.Percentage > 0.98f)
+				if (tween.Percentage > 0.98f)
 				{
 					this.FireDriftComplete();
 				}
 				else
 				{
-					float num5 = 0f;
+					float timeStretch = 0f;
 					if (driftAngle == driftDirection)
 					{
-						num5 += (this.driftAcceleration * this.masterController.ThrottleInput) * Time.deltaTime;
+						timeStretch += (this.driftAcceleration * this.masterController.ThrottleInput) * Time.deltaTime;
 					}
 					// Lengthening TotalTime slows the anchor. A wider drift angle slows it more,
 					// e.g. 50°/25 × 0.1 × dt.
-					num5 += (this.driftDeceleration * Mathf.Abs((float) (driftAngle / this.maxOutsideAngle))) * Time.deltaTime;
-					component2.TotalTime *= 1f + num5;
+					timeStretch += (this.driftDeceleration * Mathf.Abs(driftAngle / this.maxOutsideAngle)) * Time.deltaTime;
+					tween.TotalTime *= 1f + timeStretch;
 				}
 			}
 		}
@@ -196,19 +195,19 @@ public class MITETORDriftController : MonoBehaviour
 		this.anchor = UnityEngine.Object.Instantiate(Resources.Load("Drift Anchor"), path[0], Quaternion.identity) as GameObject;
 		this.anchor.transform.parent = turn.transform;
 		this.anchor.transform.position = path[0];
-		this.anchor.transform.forward = (Vector3) (iTween.PointOnPath(path.ToArray(), 0.001f) - path[0]).normalized;
-		ConfigurableJoint component = this.anchor.GetComponent<ConfigurableJoint>();
-		component.connectedBody = base.rigidbody;
-		component.targetRotation = Quaternion.Euler(0f, Vector3.Angle(this.anchor.transform.forward, base.transform.forward), 0f);
+		this.anchor.transform.forward = (iTween.PointOnPath(path.ToArray(), 0.001f) - path[0]).normalized;
+		ConfigurableJoint joint = this.anchor.GetComponent<ConfigurableJoint>();
+		joint.connectedBody = base.rigidbody;
+		joint.targetRotation = Quaternion.Euler(0f, Vector3.Angle(this.anchor.transform.forward, base.transform.forward), 0f);
 		// Converts radians per second to degrees per second.
-		this.angularVelocity = base.rigidbody.angularVelocity.y * 57.29578f;
-		iTween.MoveTo(this.anchor, iTween.Hash(new object[] { 
+		this.angularVelocity = base.rigidbody.angularVelocity.y * Mathf.Rad2Deg;
+		iTween.MoveTo(this.anchor, iTween.Hash(
 			"path", path.ToArray(), 
 			"speed", base.rigidbody.velocity.magnitude, 
 			"easetype", iTween.EaseType.linear, 
 			"orienttopath", true, 
 			"movetopath", false
-			}));
+			));
 		// Signed starting angle, so the joint target matches the car's current heading and does
 		// not jerk it.
 		this.angle = this.DriftAngle * this.DriftDirection;
@@ -279,11 +278,11 @@ public class MITETORDriftController : MonoBehaviour
         {
             throw new InvalidOperationException("drift turn must have two drift lines (iTweenPath objects)");
         }
-        float num;
-        float num2;
-        Lines.NearestPercentagesOnLine(lineTweens[0].nodes[0], lineTweens[1].nodes[0], base.transform.position, out num, out num2);
-        IList<Vector3> list = Pathways.Average(lineTweens[0].nodes, num, lineTweens[1].nodes, num2);
-        list[0] = base.transform.position;
-        return new List<Vector3>(list);
+        float firstLineWeight;
+        float secondLineWeight;
+        Lines.NearestPercentagesOnLine(lineTweens[0].nodes[0], lineTweens[1].nodes[0], base.transform.position, out firstLineWeight, out secondLineWeight);
+        IList<Vector3> path = Pathways.Average(lineTweens[0].nodes, firstLineWeight, lineTweens[1].nodes, secondLineWeight);
+        path[0] = base.transform.position;
+        return new List<Vector3>(path);
     }
 }

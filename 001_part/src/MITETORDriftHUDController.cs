@@ -1,6 +1,5 @@
 using Impossible;
 using Impossible.Engine;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class MITETORDriftHUDController : MonoBehaviour
@@ -43,8 +42,8 @@ public class MITETORDriftHUDController : MonoBehaviour
 			return;
 		// Maps mph onto a dial where speedometerScale mph is one full turn. For example, 140 mph
 		// with a scale of 280 gives 180°.
-		float num = (((float) Mathf.RoundToInt(Maths.MPSToMPH(base.rigidbody.velocity.magnitude)))/this.speedometerScale)*360;
-		this.hud.speedGraphic.localEulerAngles = this.hud.speedGraphic.localEulerAngles.WithZ(num);
+		float speedAngle = (Mathf.RoundToInt(Maths.MPSToMPH(base.rigidbody.velocity.magnitude))/this.speedometerScale)*360;
+		this.hud.speedGraphic.localEulerAngles = this.hud.speedGraphic.localEulerAngles.WithZ(speedAngle);
 		this.hud.speedScoreLabel.text = Mathf.RoundToInt((float)lap.SpeedScore).ToString();
 		this.hud.angleScoreLabel.text = Mathf.RoundToInt((float)lap.AngleScore).ToString();
 		this.hud.styleScoreLabel.text = Mathf.RoundToInt((float)lap.StyleScore).ToString();
@@ -54,13 +53,13 @@ public class MITETORDriftHUDController : MonoBehaviour
             int clipsIndex = -1;
             // Shows the score of the first clipping point the car body is within twice
             // clipScoreDistMax of, not necessarily the nearest one.
-            for (int closestIndex = 0; closestIndex < this.driftController.AttachedTurn.clippingPoints.Length; closestIndex++)
+            for (int pointIndex = 0; pointIndex < this.driftController.AttachedTurn.clippingPoints.Length; pointIndex++)
             {
-                Transform clippingPoint = this.driftController.AttachedTurn.clippingPoints[closestIndex];
+                Transform clippingPoint = this.driftController.AttachedTurn.clippingPoints[pointIndex];
                 float distance = Vector3.Distance(base.rigidbody.ClosestPointOnBounds(clippingPoint.position), clippingPoint.position);
                 if (distance < (this.race.clipScoreDistMax * 2))
                 {
-                    clipsIndex = closestIndex;
+                    clipsIndex = pointIndex;
                     break;
                 }
             }

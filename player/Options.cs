@@ -39,7 +39,7 @@ namespace Player
             return o;
         }
 
-        /// <summary>The shipped data: the option, else 001_part/data found upward from here.</summary>
+        /// <summary>The shipped data: the option, else Game/data found upward from here.</summary>
         public string DataFolder()
         {
             if (Data != null) return Path.GetFullPath(Data);
@@ -47,7 +47,7 @@ namespace Player
             {
                 for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 {
-                    var candidate = Path.Combine(dir.FullName, "001_part", "data");
+                    var candidate = Path.Combine(dir.FullName, "Game", "data");
                     if (Directory.Exists(candidate)) return candidate;
                 }
             }

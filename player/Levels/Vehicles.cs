@@ -1,5 +1,5 @@
 // The host's part: the prefab templates that races load from Resources: each vehicle of the vehicles
-// data (001_part/data/vehicles.json names one, "370z"), a plain material for each of its paint schemes
+// data (Game/data/vehicles.json names one, "370z"), a plain material for each of its paint schemes
 // and the drift anchor.
 using System.Collections.Generic;
 using System.IO;

@@ -402,8 +402,8 @@ public class MITETORDriftRace : Race {
 
 	public void CreateNetworkRaceResultsContainer(string objectName) {
 		if(Network.isServer) {
-			UnityEngine.Object obj = Resources.Load(objectName);
-			raceResultContainer = (Network.Instantiate(obj, transform.position, transform.rotation, 0) as GameObject).GetComponent<MITETORRaceResultContainer>();
+			UnityEngine.Object template = Resources.Load(objectName);
+			raceResultContainer = (Network.Instantiate(template, transform.position, transform.rotation, 0) as GameObject).GetComponent<MITETORRaceResultContainer>();
 			raceResultContainer.name = objectName;
 			raceResultContainer.ClearResults();
 		}

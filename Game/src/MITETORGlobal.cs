@@ -218,10 +218,10 @@ public string GetOpponentPlayerAttributeString(string key)
 public MITETORRaceResultsData GetOpponentPlayerResultData(string key)
 {
 	MITETORRaceResultsData data = new MITETORRaceResultsData();
-	string str = GetOpponentPlayerAttributeString(key);
-	if(str != null && str != "" && str != string.Empty)
+	string json = GetOpponentPlayerAttributeString(key);
+	if(json != null && json != "" && json != string.Empty)
 	{
-		data = JsonMapper.ToObject<MITETORRaceResultsData>(str);
+		data = JsonMapper.ToObject<MITETORRaceResultsData>(json);
 	}
 	return data;
 }
@@ -229,10 +229,10 @@ public MITETORRaceResultsData GetOpponentPlayerResultData(string key)
 public MITETORRaceResultsData GetLocalPlayerResultData(string key)
 {
 	MITETORRaceResultsData data = new MITETORRaceResultsData();
-	string str = GetLocalPlayerAttributeString(key);
-	if(str != null && str != "" && str != string.Empty)
+	string json = GetLocalPlayerAttributeString(key);
+	if(json != null && json != "" && json != string.Empty)
 	{
-		data = JsonMapper.ToObject<MITETORRaceResultsData>(str);
+		data = JsonMapper.ToObject<MITETORRaceResultsData>(json);
 	}
 	return data;
 }
